@@ -1,0 +1,24 @@
+/*
+ * Scales a rect equally in X and Y to the slider value, leaving Z at 1; Reset sets the slider back
+ * to 1.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ZoomImage : MonoBehaviour
+{
+    public RectTransform ob;
+    public Slider slider;
+
+    public void Zoom()
+    {
+        float s = slider.value;
+
+        ob.localScale = new Vector3(s, s, 1);
+    }
+
+    public void Reset()
+    {
+        slider.value = 1;
+    }
+}
