@@ -12,12 +12,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-/// <summary>
-/// Serializable so listeners can be wired in the inspector; it receives the rounded dial value.
-/// </summary>
-[Serializable]
-public class FloatEvent : UnityEvent<float> { }
-
 public class RadialController : MonoBehaviour
 {
     public FloatEvent _event;

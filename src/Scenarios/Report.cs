@@ -10,8 +10,6 @@
  */
 using System;
 using System.Collections.Generic;
-using UI;
-using UI.REPORT;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,70 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds a scene as Unity loads one: objects under an inactive root, fields set, then the root
+/// activated. Every test starts from a clean stand-in, with the desktop in a temporary home.
+/// </summary>
+public abstract class SceneTest
+{
+    public static readonly string Desktop;
+
+    static SceneTest()
+    {
+        string home = Path.Combine(Path.GetTempPath(), "simulator-home-" + Guid.NewGuid().ToString("N"));
+        Desktop = Path.Combine(home, "Desktop");
+        Directory.CreateDirectory(Desktop);
+        Environment.SetEnvironmentVariable("HOME", home);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+    }
+
+    [ModuleInitializer]
+    internal static void UseInvariantCulture()
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        RuntimeHelpers.RunClassConstructor(typeof(SceneTest).TypeHandle);
+    }
+
+    protected readonly GameObject Root;
+
+    protected SceneTest()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Player.Reset();
+        PauseApplication.IsApplicationPause = false;
+        Root = new GameObject("Scene");
+        Root.SetActive(false);
+    }
+
+    /// <summary>A new object under parent (the scene root by default) holding a T.</summary>
+    protected T Make<T>(string name = null, GameObject parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name ?? typeof(T).Name);
+        gameObject.transform.SetParent((parent ?? Root).transform);
+        return gameObject.AddComponent<T>();
+    }
+
+    /// <summary>A new object under parent holding a T, with its serialized fields set from pairs of name and value.</summary>
+    protected T Make<T>(GameObject parent, params object[] fields) where T : Component
+    {
+        T component = Make<T>(null, parent);
+        for (int i = 0; i < fields.Length; i += 2) Player.Set(component, (string)fields[i], fields[i + 1]);
+        return component;
+    }
+
+    protected static void Set(object target, string field, object value) => Player.Set(target, field, value);
+
+    /// <summary>Activates the scene (Awake, OnEnable) and runs its first frame (Start).</summary>
+    protected void Play()
+    {
+        Root.SetActive(true);
+        Player.Frame(0.02f);
+    }
+}
