@@ -11,7 +11,8 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get; internal set; }
+        internal static double exactTime;
+        public static float time => (float)exactTime;
         public static float timeScale { get; set; } = 1;
     }
 

@@ -222,7 +222,7 @@ namespace UnityEngine
         internal object wait;
         internal int yieldFrame;
         internal int yieldPhase;
-        internal float resumeAt;
+        internal double resumeAt;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)

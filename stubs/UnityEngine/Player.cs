@@ -29,7 +29,7 @@ namespace UnityEngine
             _frame++;
             Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.exactTime += Time.deltaTime;
             _phase = StartPhase;
             foreach (Behaviour behaviour in LiveBehaviours().Where(b => !b.started))
             {
@@ -57,7 +57,7 @@ namespace UnityEngine
             Levels.Clear();
             _frame = 0;
             _phase = IdlePhase;
-            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.exactTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
             Application.loadedLevel = 0;
             Application.Quitting = null;
@@ -220,7 +220,7 @@ namespace UnityEngine
             coroutine.wait = wait;
             coroutine.yieldFrame = _frame;
             coroutine.yieldPhase = _phase;
-            if (wait is WaitForSeconds seconds) coroutine.resumeAt = Time.time + seconds.seconds;
+            if (wait is WaitForSeconds seconds) coroutine.resumeAt = Time.exactTime + seconds.seconds;
         }
 
         private static void Resume(int phase, Func<object, bool> kind)
@@ -238,7 +238,7 @@ namespace UnityEngine
         {
             switch (wait)
             {
-                case WaitForSeconds _: return Time.time >= coroutine.resumeAt;
+                case WaitForSeconds _: return Time.exactTime >= coroutine.resumeAt - 1e-5;
                 case WWW www: return www.isDone;
                 case Coroutine nested: return nested.done;
                 default: return true;
