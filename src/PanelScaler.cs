@@ -33,6 +33,8 @@ public class PanelScaler : MonoBehaviour
     {
         _currentObjectRT = GetComponent<RectTransform>();
         startSibling = _currentObjectRT.GetSiblingIndex();
+        expandButton.onClick.AddListener(ExpandPanel);
+        minimizeButton.onClick.AddListener(MinimizePanel);
     }
 
     private void ExpandPanel()
