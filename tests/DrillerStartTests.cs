@@ -30,6 +30,9 @@ public class DrillerStartTests : SceneTest
         conditions._conditionsSetter = panel;
         conditions._conditionsGnvpSetter = gnvp;
         conditions._stabilization = Make<StabilizationPressure>();
+        var supervisorPanel = Make<Text>("ConditionsSupervisor").gameObject;
+        supervisorPanel.SetActive(false);
+        var activator = Make<ConditionsMenuActivator>(null, "_conditionsDrilling", panel.gameObject, "_conditionsSupervisor", supervisorPanel);
         Root.SetActive(true);
 
         conditions._axialLoad = 12;
@@ -50,5 +53,10 @@ public class DrillerStartTests : SceneTest
         Assert.Equal(1200f, density.Value);
         Assert.Equal(150f, gnvp.CriticalVolume);
         Assert.True(gnvp.IsSoft);
+
+        panel.gameObject.SetActive(false);
+        activator.ActivateMenu();
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.False(supervisorPanel.activeSelf);
     }
 }
