@@ -23,6 +23,7 @@ public class ScreenDampingList : MonoBehaviour
     [SerializeField] private Button _buttonExit2;
     [SerializeField] private Report _report;
     [SerializeField] private ReporterToLMS _reporterToLms;
+    [SerializeField] private string _uploadAddress = "https://uploads.example/mimg/";
     private string _pathToSave;
     private string _result;
 
@@ -105,7 +106,7 @@ public class ScreenDampingList : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddBinaryData("myimage", myData, filename1, "application/octet-stream");
         form.AddField("name", filename1);
-        WWW w = new WWW("https://uploads.example/mimg/", form);
+        WWW w = new WWW(_uploadAddress, form);
         yield return w;
         if (w.error != null)
         {
@@ -115,7 +116,7 @@ public class ScreenDampingList : MonoBehaviour
         }
         else
         {
-            string AddressImg = "https://uploads.example/mimg/" + filename1;
+            string AddressImg = _uploadAddress + filename1;
             _result += "Лист глушения" + ". Стр. " + pageNumber + ": " + AddressImg + Environment.NewLine;
             if (_reporterToLms.IsReportNeeded)
             {

@@ -20,6 +20,7 @@ public class TestScreen : MonoBehaviour
     [SerializeField] private Button _buttonExit;
     [SerializeField] private ScreenDampingList _screenDampingList;
     [SerializeField] private ReporterToLMS _reporterToLms;
+    [SerializeField] private string _uploadAddress = "https://uploads.example/mimg/";
     private string _pathToSave;
     private string _result;
     /// <summary>
@@ -130,7 +131,7 @@ public class TestScreen : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddBinaryData("myimage", myData, filename1, "application/octet-stream");
         form.AddField("name", filename1);
-        WWW w = new WWW("https://uploads.example/mimg/", form);
+        WWW w = new WWW(_uploadAddress, form);
         yield return w;
         if (w.error != null)
         {
@@ -140,7 +141,7 @@ public class TestScreen : MonoBehaviour
         }
         else
         {
-            string AddressImg = "https://uploads.example/mimg/" + filename1;
+            string AddressImg = _uploadAddress + filename1;
             _result += nameOfGraph + AddressImg + Environment.NewLine;
             if (_reporterToLms.IsReportNeeded)
             {
