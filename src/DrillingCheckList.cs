@@ -581,9 +581,8 @@ public class DrillingCheckList : MonoBehaviour
 
     /// <summary>
     /// Counts how many log rows have each column filled. Five or more rows earn 1 point per column
-    /// and one to four rows earn 0.5, so at most 4 points are added per call. For example, counts
-    /// of 6, 2, 0 and 5 add 2.5. The result is added onto the current value rather than replacing
-    /// it.
+    /// and one to four rows earn 0.5, so at most 4 points. For example, counts of 6, 2, 0 and 5
+    /// give 2.5. Each call counts afresh, so settling twice gives the same total.
     /// </summary>
     public void CheckRegistrationParametres()
     {
@@ -591,6 +590,8 @@ public class DrillingCheckList : MonoBehaviour
         {
             return;
         }
+
+        RegistrationParametres = 0;
 
         int gasContRecordAmount = _drillingReport.SumOfGasContent();
         int mechSpeedRecordAmount = _drillingReport.SumOfMechSpeed();
@@ -636,7 +637,7 @@ public class DrillingCheckList : MonoBehaviour
 
     /// <summary>
     /// Same idea for the sealing log, using a threshold of 7 rows: 7 or more earn 3 per column and
-    /// 1 to 6 earn 1.5, up to 6 per call.
+    /// 1 to 6 earn 1.5, up to 6.
     /// </summary>
     public void CheckRegistrationPressures()
     {
@@ -644,6 +645,8 @@ public class DrillingCheckList : MonoBehaviour
         {
             return;
         }
+
+        RegistrationPressures = 0;
 
         int dischargePressureRecordAmount = _sealingReport.SumOfDischargePressure();
         int annularPressureRecordAmount = _sealingReport.SumOfAnnularPressure();
@@ -1486,8 +1489,6 @@ public class DrillingCheckList : MonoBehaviour
 
     /// <summary>
     /// Performs the same settling as Final but returns the total instead of generating a report.
-    /// Each call adds the logging points again onto RegistrationParametres and
-    /// RegistrationPressures.
     /// </summary>
     public float GetSumOfPoints()
     {
