@@ -22,18 +22,17 @@ public class TimeInput : MonoBehaviour
     
 
     /// <summary>
-    /// Expects "HH:mm" text. For "10:15", the accepted list is 10:13 through 10:17; the hour part
-    /// is copied unchanged. Must run before Check, which reads _neededValues.
+    /// Expects "HH:mm" text. For "10:15", the accepted list is 10:13 through 10:17, and for "10:00"
+    /// it is 09:58 through 10:02. Must run before Check, which reads _neededValues.
     /// </summary>
     public void SetNeededValue(string value)
     {
         NeededValue = value;
-        string[] split = value.Split(new char[] { ':' });
         _neededValues = new List<string>();
 
         for (int i = -2; i <= 2; i++)
         {
-            string str = split[0] + ':' + (int.Parse(split[1]) + i).ToString("00");
+            string str = System.DateTime.ParseExact(value, "HH:mm", null).AddMinutes(i).ToString("HH:mm");
             _neededValues.Add(str);
             Debug.Log(str);
         }
