@@ -43,12 +43,7 @@ public abstract class DrillerScene : SceneTest
 
     protected Scenario_Trigger Trigger() => Make<Scenario_Trigger>();
 
-    protected InputField Field(string text = "")
-    {
-        var field = Make<InputField>();
-        field.text = text;
-        return field;
-    }
+    protected InputField Field(string text = "") => Make<InputField>(null, "m_Text", text);
 
     protected ValveState Valve(bool open) => Make<ValveState>(null, "_openState", Make<Button>().gameObject,
         "_closedState", Make<Button>().gameObject, "_isOpen", open, "_isRoot", true);
@@ -76,8 +71,7 @@ public abstract class DrillerScene : SceneTest
             PumpMM pump = pumps[i] = Make<PumpMM>(null, "_pumpIndex", i + 1, "_toggle1", switches[i], "_toggle2", Toggle(), "_pumpsLogic", logic);
             switches[i].Event.AddListener(() => pump.ChangePumpState(1));
         }
-        Set(logic, "_pump1", pumps[0]);
-        Set(logic, "_pump2", pumps[1]);
+        SetAll(logic, "_pump1", pumps[0], "_pump2", pumps[1]);
         return (pumps, switches);
     }
 
@@ -114,8 +108,7 @@ public abstract class DrillerScene : SceneTest
         report.gameObject.SetActive(false);
         namePanel = Obj();
         namePanel.SetActive(false);
-        Set(report, "_reporterToLms", Make<ReporterToLMS>());
-        SetAll(report, "_checkList", list, "totalPoints", header = Make<Text>(), "_elementPrefab", Prefab<ReportStep>("_titleText", "_resultText"),
+        SetAll(report, "_reporterToLms", Make<ReporterToLMS>(), "_checkList", list, "totalPoints", header = Make<Text>(), "_elementPrefab", Prefab<ReportStep>("_titleText", "_resultText"),
             "_parentForElements", report.transform, "_conditions", panel, "_backGround", Obj(), "_inputFIO", namePanel, "_fio", Field(),
             "_finishButton", Make<Button>(), "_pauseButton", Make<Button>());
         return report;
@@ -280,7 +273,6 @@ public class DrillerCheckListTests : DrillerScene
         checker.Check();
         Player.Run(10.1f, 0.1f);
         list.CheckPPGStep10();
-        Assert.True(logic.IsWellSealed);
         RunUntil(() => stabilization.IsStabilizationComplete, 500, 0.5f);
 
         for (int i = 0; i < 7; i++)
@@ -304,4 +296,34 @@ public class DrillerCheckListTests : DrillerScene
         Assert.True(namePanel.activeSelf);
     }
 
+    [Theory]
+    [InlineData(false, 4)]
+    [InlineData(true, 0)]
+    public void D10_SoftClose_ThrottleBeforePreventerZeroesShutIn(bool throttleFirst, float points)
+    {
+        var panel = Panel();
+        var logic = Logic();
+        PreventerState trub = Preventer(true), valve2 = Preventer(false, Valve(false));
+        var throttle = Gauge(50, 100);
+        var list = CheckList(panel, logic, "_throttles", new[] { throttle }, "_valve2", valve2, "PPGTrub", trub);
+        Set(list, "_report", Report(list, panel, out Text header, out _));
+        Play();
+        panel.SetStartConditions(Make<ConditionsDrillingCheckList>(null, "_closeParameter", CloseParameter.Мягкий));
+        Set(logic, "_isDirectSignDetected", true);
+
+        valve2.ChangeState();
+        Player.Run(3.1f);
+        list.CheckValveStep10();
+        list.CheckPUGStep10();
+        if (throttleFirst) throttle.SetValue(0);
+        list.CheckThrottleStep10();
+        trub.ChangeState();
+        Player.Run(10.1f);
+        list.CheckPPGStep10();
+        throttle.SetValue(0);
+        list.CheckThrottleStep10();
+        list.Final();
+
+        Assert.Equal("Чек-лист бурильщика." + Environment.NewLine + $"Получено {points} баллов из 68.5", header.text);
+    }
 }

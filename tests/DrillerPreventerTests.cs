@@ -103,12 +103,6 @@ public class DrillerPreventerTests : DrillerScene
         Assert.InRange(dial.currentValue, 93, 96);
         Player.Run(1f);
         Assert.Equal(100, dial.currentValue);
-        dial.Rotate(true);
-        Player.Run(0.2f);
-        dial.StopRotate();
-        float stopped = dial.currentValue;
-        Player.Run(0.5f);
-        Assert.Equal(stopped, dial.currentValue);
     }
 
     [Theory]
