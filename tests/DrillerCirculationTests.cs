@@ -23,20 +23,22 @@ public class DrillerCirculationTests : DrillerScene
         Play();
         Start.SetConditions();
 
+        Liner1.SetPumpBushing(3);
         PumpsOn();
-        Assert.Equal("34.92", FluidIn.ValueText);
-        Player.Frame(0.1f);
-        Assert.True(still.on);
-        Assert.True(RunUntil(() => Logic.IsManifoldFull, 60));
+        Assert.Equal("37.14", FluidIn.ValueText);
+        Assert.True(RunUntil(() => Level.Value < -0.7f, 30));
+        Assert.True(still.on && !Logic.IsManifoldFull);
+        Assert.Equal(0f, FluidOut.Value + PipeSensor.CurrentValue);
+        Assert.True(RunUntil(() => Logic.IsManifoldFull, 30));
         Assert.Equal(-1.5f, Level.Value);
-        Assert.Equal("34.92", FluidOut.ValueText);
-        Assert.Equal("121.65", PTrub.ValueText);
+        Assert.Equal("37.14", FluidOut.ValueText);
+        Assert.Equal("114.05", PTrub.ValueText);
 
         Rotor.SpeedChanged(120);
         Rotor.ToggleStateChanged(true);
         Axial.OnValueChanged(20);
         Logic.AxialLoadChanged(20);
-        Assert.Equal("221.65", PTrub.ValueText);
+        Assert.Equal("214.05", PTrub.ValueText);
         Assert.True(RunUntil(() => Logic.IsIndirectSignDetected, 30));
         Assert.False(Logic.IsDirectSignDetected);
         Player.Frame(0.1f);
@@ -45,8 +47,8 @@ public class DrillerCirculationTests : DrillerScene
         Player.Frame(0.1f);
         Assert.True(direct.on);
         Assert.True(Depth.Value >= 3000.05f);
-        Assert.Equal("35.42", FluidOut.ValueText);
-        Assert.Equal("224.65", PTrub.ValueText);
+        Assert.Equal("37.64", FluidOut.ValueText);
+        Assert.Equal("217.05", PTrub.ValueText);
 
         Trub.ChangeState();
         Assert.True(RunUntil(() => Stabilization.IsStabilizationStart, 11));
