@@ -32,13 +32,13 @@ public class DrillerCirculationTests : DrillerScene
         Assert.True(RunUntil(() => Logic.IsManifoldFull, 30));
         Assert.Equal(-1.5f, Level.Value);
         Assert.Equal("37.14", FluidOut.ValueText);
-        Assert.Equal("114.05", PTrub.ValueText);
+        Assert.Equal("124.42", PTrub.ValueText);
 
         Rotor.SpeedChanged(120);
         Rotor.ToggleStateChanged(true);
         Axial.OnValueChanged(20);
         Logic.AxialLoadChanged(20);
-        Assert.Equal("214.05", PTrub.ValueText);
+        Assert.Equal("224.42", PTrub.ValueText);
         Assert.True(RunUntil(() => Logic.IsIndirectSignDetected, 30));
         Assert.False(Logic.IsDirectSignDetected);
         Player.Frame(0.1f);
@@ -48,7 +48,7 @@ public class DrillerCirculationTests : DrillerScene
         Assert.True(direct.on);
         Assert.True(Depth.Value >= 3000.05f);
         Assert.Equal("37.64", FluidOut.ValueText);
-        Assert.Equal("217.05", PTrub.ValueText);
+        Assert.Equal("227.42", PTrub.ValueText);
 
         Trub.ChangeState();
         Assert.True(RunUntil(() => Stabilization.IsStabilizationStart, 11));
@@ -60,7 +60,7 @@ public class DrillerCirculationTests : DrillerScene
         Assert.True(stable.on);
         Assert.Equal(40f, PipeSensor.CurrentValue);
         Assert.Equal("40.00", PTrub.ValueText);
-        Assert.InRange(Annular.Value, 49.9f, 50.1f);
+        Assert.InRange(Annular.Value, 19.9f, 20.1f);
     }
 
     [Theory]
@@ -120,8 +120,8 @@ public class DrillerCirculationTests : DrillerScene
         Player.Run(5, 0.1f);
         Assert.Equal(26.19f, FluidOut.Value, 1);
         Assert.Equal("17.46", FluidIn.ValueText);
-        Player.Run(7.3f, 0.1f);
+        Player.Run(8.4f, 0.1f);
         Assert.Equal("17.46", FluidOut.ValueText);
-        Assert.Equal("60.83", PTrub.ValueText);
+        Assert.Equal("66.36", PTrub.ValueText);
     }
 }

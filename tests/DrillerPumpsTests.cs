@@ -131,7 +131,10 @@ public abstract class DrillerScene : SceneTest
         Conditions.gameObject.SetActive(false);
         foreach (string field in new[] { "_axialLoad", "_rotationSpeed", "_fluidDensity", "_throttle", "_pump1Bushing", "_pump2Bushing", "_pump1Speed", "_pump2Speed", "_closeParameter", "_throttleDegree" })
             Set(Conditions, field, Make<ConditionElement>(Conditions.gameObject, "_valueText", Make<Text>(field, Conditions.gameObject)));
-        Set(Conditions, "_fluidDensityMenu", Value("density"));
+        var density = Value("density");
+        var densityEvent = new FloatEvent(); densityEvent.AddListener(Logic.ChangeFluidDensity);
+        Set(density, "_event", densityEvent);
+        Set(Conditions, "_fluidDensityMenu", density);
         var gnvp = Make<ConditionsGNVP>(null, "_mm", Logic);
         Stabilization = Make<StabilizationPressure>(null, "_trub", PipeSensor, "_zatrub", RingSensor, "_valve2", Valve2, "_pumpsLogic", Logic);
         Start = Idle<ConditionsDrillingCheckList>();
@@ -139,6 +142,7 @@ public abstract class DrillerScene : SceneTest
         Start._conditionsGnvpSetter = gnvp;
         Start._stabilization = Stabilization;
         Start._throttle = global::Throttle._1;
+        Start._fluidDensity = 1200;
         Start._pump1Speed = Start._pump2Speed = 60;
         Start._wellDepthIndirect = 3000.01f;
         Start._wellDepthDirect = 3000.05f;
