@@ -55,7 +55,9 @@ public class DrillerCirculationTests : DrillerScene
         Player.Frame(0.1f);
         Assert.Equal(0f, FluidOut.Value);
         Assert.True(still.on && !stable.on);
-        Assert.True(RunUntil(() => Stabilization.IsStabilizationComplete, 500, 0.5f));
+        Player.Run(240, 0.5f);
+        Assert.InRange(PipeSensor.CurrentValue, 19.5f, 20.5f);
+        Assert.True(RunUntil(() => Stabilization.IsStabilizationComplete, 250, 0.5f));
         Player.Frame(0.1f);
         Assert.True(stable.on);
         Assert.Equal(40f, PipeSensor.CurrentValue);
