@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class DrillerCirculationTests : DrillerScene
+public class DrillerCirculationTests : DrillerRig
 {
     private void PumpsOn(float speed = 60)
     {

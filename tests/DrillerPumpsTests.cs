@@ -8,7 +8,7 @@ using Xunit;
 /// The driller's panel wired as the scene wires it: two pumps with two toggles each and a liner
 /// choice, the pump logic with its gauges, preventers, start conditions, checklist and report.
 /// </summary>
-public abstract class DrillerScene : SceneTest
+public abstract class DrillerRig : SceneTest
 {
     protected GameObject Dormant;
     protected PumpMM Pump1, Pump2;
@@ -199,7 +199,7 @@ public abstract class DrillerScene : SceneTest
     }
 }
 
-public class DrillerPumpsTests : DrillerScene
+public class DrillerPumpsTests : DrillerRig
 {
     [Fact]
     public void D2_PumpToggleAtSpeed_RunsCountsStrokesAndLocksLiner()
@@ -288,7 +288,7 @@ public class DrillerPumpsTests : DrillerScene
     }
 }
 
-public class DrillerValveLineUpTests : DrillerScene
+public class DrillerValveLineUpTests : DrillerRig
 {
     private GameObject _errorRotor, _errorValve;
     private int _successes, _failures;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class DrillerRotorWinchTests : DrillerScene
+public class DrillerRotorWinchTests : DrillerRig
 {
     private ToggleController _lever;
     private Winch _winch;
