@@ -109,14 +109,16 @@ public class ToggleController : MonoBehaviour
         UpdatePosition(); 
     }
 
+    private Coroutine _recalculatePoints;
+
     private void StartRecalculate()
     {
-        StartCoroutine(RecalculatePoints());
+        _recalculatePoints = StartCoroutine(RecalculatePoints());
     }
 
     private void StopRecalculate()
     {
-        StopCoroutine(RecalculatePoints());
+        StopCoroutine(_recalculatePoints);
     }
 
     /// <summary>

@@ -54,6 +54,29 @@ public class ScreenHelperTests : SceneTest
     }
 
     [Fact]
+    public void E4_LeverOnScalingPanel_FollowsItsPointOnlyWhileScaling()
+    {
+        Button expand = Make<Button>("Expand"), down = Make<Button>("Down"), up = Make<Button>("Up");
+        down.gameObject.AddComponent<NewButtonUI>();
+        up.gameObject.AddComponent<NewButtonUI>();
+        var panel = Make<PanelScaler>(null, "expandButton", expand, "minimizeButton", Make<Button>("Minimize"),
+            "ExpandedScale", Obj("Large").transform, "MinimazedScale", Obj("Small").transform);
+        var point = Obj("Point").transform;
+        var lever = Make<ToggleController>(null, "_panelScaler", panel, "_yPositions", new[] { point }, "_helperDown", down,
+            "_helperUp", up, "_trigger", Make<Scenario_Trigger>());
+        Play();
+
+        expand.onClick.Invoke();
+        point.position = new Vector3(5, 5, 0);
+        Player.Run(0.5f);
+        Assert.Equal(5f, lever.transform.position.x);
+        Player.Run(0.6f);
+        point.position = new Vector3(9, 9, 0);
+        Player.Run(0.1f);
+        Assert.Equal(5f, lever.transform.position.x);
+    }
+
+    [Fact]
     public void E4_Helpers_HidesPanelAfterPointerAwayLongEnough()
     {
         var panel = Obj("Helper", false);
