@@ -4,7 +4,8 @@
  * valves. SetConditions hands this state to four components in a fixed order. The conditions
  * supervisor and the mnemo display get the whole object, the valve setter gets a flag and the
  * pumps logic gets a list of values. Fields not passed one by one can reach other code only
- * through that object reference, so the first two consumers may read any of them.
+ * through that object reference, so those two consumers may read any of them. The valves are set
+ * before the mnemo, whose pumps logic reads the throttle selection from their states.
  */
 using UnityEngine;
 
@@ -112,9 +113,9 @@ public class StartConditionsSupervisor : MonoBehaviour
     public void SetConditions()
     {
         _conditionsSupervisor.SetStartConditions(this);
-        _conditionsToMnemo.SetConditionsToMnemo(this);
         // The valve setter receives only whether throttle 1 is selected.
         _valvesStateSetter.SetValvesStates(_throttle == Throttle._1);
+        _conditionsToMnemo.SetConditionsToMnemo(this);
         // The argument order must match the parameters of SetStartValues. All arguments are plain
         // values, so later field changes do not reach the pumps logic without another call.
         _pumpsLogic.SetStartValues(_liquidVolume, V_kp, _hydroFracturingPressure, V_OS, V_OK, H_OK, _emergencyIndex);
