@@ -5,16 +5,6 @@ using Xunit;
 
 public class SupervisorKillTests : SupervisorScene
 {
-    /// <summary>Kill fluid 1400 set, throttle open and pump 1 at 120 strokes a minute (two a second).</summary>
-    private void StartKill(int emergency = 0)
-    {
-        Record._emergencyIndex = emergency;
-        StartExam();
-        Density.OnValueChanged(1400);
-        Logic.SetNewDensity(DensityButton);
-        PumpOn(120);
-    }
-
     [Fact]
     public void S4_KillWell_PumpsChartsFillsAnnulusAndStartsEmergencyAt300()
     {

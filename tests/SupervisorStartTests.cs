@@ -9,7 +9,7 @@ using XCharts.Runtime;
 using Xunit;
 
 /// <summary>The supervisor's scene: mnemo, pumps, throttles, valves, charts, checklist and report, wired as the editor would.</summary>
-public abstract class SupervisorScene : SceneTest
+public abstract class SupervisorScene : SceneTest, System.IDisposable
 {
     protected readonly PumpsLogicSupervisor Logic;
     protected readonly StartConditionsSupervisor Record;
@@ -31,6 +31,9 @@ public abstract class SupervisorScene : SceneTest
 
     /// <summary>What the scene logged as errors (exceptions in Start, Update and coroutines).</summary>
     protected readonly System.IO.StringWriter Errors = new System.IO.StringWriter();
+    private readonly System.IO.TextWriter _console = System.Console.Error;
+
+    public void Dispose() => System.Console.SetError(_console);
 
     protected SupervisorScene()
     {
@@ -100,11 +103,7 @@ public abstract class SupervisorScene : SceneTest
             dial._myEvent.AddListener(Logic.ThrottleStateChanged);
             dial._myEvent.AddListener(CheckList.CheckMakeDecisionReactionThrottle);
         }
-        foreach (var pump in new[] { Pump1, Pump2 })
-        {
-            pump._eventSupervisor.AddListener(CheckList.CheckDisablePumpReaction);
-            pump._eventSupervisor.AddListener(CheckList.CheckMakeDecisionPumps);
-        }
+        foreach (var pump in new[] { Pump1, Pump2 }) pump._eventSupervisor.AddListener(CheckList.CheckDisablePumpReaction);
         Valve2.Event.AddListener(Logic.SealWell);
         Valve2.Event.AddListener(CheckList.CheckCloseValveReaction);
         Valve2.Event.AddListener(CheckList.CheckMakeDecisionReactionValve);
@@ -121,6 +120,16 @@ public abstract class SupervisorScene : SceneTest
         Play();
         Logic.IsSupervisor = true;
         Record.SetConditions();
+    }
+
+    /// <summary>Kill fluid 1400 set, throttle open and pump 1 at 120 strokes a minute (two a second).</summary>
+    protected void StartKill(int emergency = 0)
+    {
+        Record._emergencyIndex = emergency;
+        StartExam();
+        Density.OnValueChanged(1400);
+        Logic.SetNewDensity(DensityButton);
+        PumpOn(120);
     }
 
     /// <summary>The trainee opens the throttle, sets the pump's speed and switches it on.</summary>
@@ -163,7 +172,7 @@ public abstract class SupervisorScene : SceneTest
         type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
-    private static List<GameObject> Objects(int count) => Enumerable.Range(0, count).Select(_ => new GameObject()).ToList();
+    protected static List<GameObject> Objects(int count) => Enumerable.Range(0, count).Select(_ => new GameObject()).ToList();
 
     private RadialController Dial(float max) => Add<RadialController>("_minAngle", -270f, "maxValue", max);
 
@@ -233,5 +242,6 @@ public class SupervisorStartTests : SupervisorScene
         Assert.Equal("22.00", AnnulusMenu.ValueText);
         Assert.All(Charts, chart => Assert.Equal(0, chart.series[0].data.Single().data[0]));
         Assert.Equal(250, Charts[4].series[0].data[0].data[1]);
+        Assert.Equal("", Errors.ToString());
     }
 }
