@@ -7,7 +7,7 @@ using Xunit;
 public class SupervisorCheckListTests : SupervisorScene
 {
     /// <summary>Runs the kill until the pump fails at 300 strokes, then the trainee's reaction, one letter a step:
-    /// P pump 1 off, C / O valve 2 closed / opened, T throttle closed, S pump 2 started (its button reports the decision).</summary>
+    /// P pump 1 off, C / O valve 2 closed / opened, T throttle closed, S pump 2 started (its start button reports the decision).</summary>
     private void React(string steps)
     {
         StartKill();
@@ -17,7 +17,8 @@ public class SupervisorCheckListTests : SupervisorScene
             if (step == 'P') Toggle1.ChangeState();
             if (step == 'T') Throttle1.SetValue(0);
             if (step == 'C' || step == 'O') { Valve2.ChangeState(); Player.Run(3.1f, 0.1f); }
-            if (step == 'S') { Pump2.ChangePumpSpeed(60); Toggle2.ChangeState(); CheckList.CheckMakeDecisionPumps(); }
+            if (step == 'S' && !Pump2.IsOn) { Pump2.ChangePumpSpeed(60); Toggle2.ChangeState(); }
+            if (step == 'S') CheckList.CheckMakeDecisionPumps();
         }
     }
 
@@ -47,8 +48,8 @@ public class SupervisorCheckListTests : SupervisorScene
     }
 
     [Theory]
-    [InlineData("PCOTS", 2, 2, 0)] // valve reopened before the throttle was closed
-    [InlineData("PCTSO", 2, 2, 0)] // pump started before the valve was reopened: the window closes
+    [InlineData("PCOCTS", 2, 2, 0)] // valve reopened before the throttle was closed, never after
+    [InlineData("PCTSOS", 2, 2, 0)] // pump started before the valve was reopened: the window closes
     [InlineData("SPCTO", 0, 2, 0)] // pump 2 started at once: no pump reaction, the window stays open
     public void S5_ReactionsOutOfOrder_ScoreNoDecision(string steps, int pumps, int valve, int decision)
     {

@@ -36,6 +36,17 @@ public class SupervisorKillTests : SupervisorScene
         Assert.Equal("", Errors.ToString());
     }
 
+    [Fact]
+    public void S4_GasWashedOut_PipeRegainsGasDropAndLevelFollowsPumping()
+    {
+        StartKill(9); // an emergency that changes nothing
+        Player.Run(290, 0.1f); // gas out at 583 strokes
+        float pipe = PipeSensor.CurrentValue, level = Volume.Value;
+        Player.Run(10, 0.1f);
+        Assert.Equal(25, PipeSensor.CurrentValue - pipe, 0.5); // the gas term, -25 then, back to 0 in 7 s
+        Assert.Equal(0.36, Volume.Value - level, 0.02);       // level term C stops at -3.5 x 2.7; E still grows
+    }
+
     [Theory]
     [InlineData(100, 0, false, "Гидроразрыв слабого пласта.")]
     [InlineData(5000, 20, false, "Критическое давление в кольцевом пространстве.")]

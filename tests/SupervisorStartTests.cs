@@ -242,6 +242,9 @@ public class SupervisorStartTests : SupervisorScene
         Assert.Equal("22.00", AnnulusMenu.ValueText);
         Assert.All(Charts, chart => Assert.Equal(0, chart.series[0].data.Single().data[0]));
         Assert.Equal(250, Charts[4].series[0].data[0].data[1]);
+        Player.Run(60, 0.5f); // shut in: both pressures creep up 0.5 a minute
+        Assert.Equal(10.5f, PipeSensor.CurrentValue, 2);
+        Assert.Equal(22.5f, AnnulusSensor.CurrentValue, 2);
         Assert.Equal("", Errors.ToString());
     }
 }
