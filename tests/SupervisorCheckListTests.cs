@@ -44,6 +44,7 @@ public class SupervisorCheckListTests : SupervisorScene
         Assert.Equal("Чек-лист супервайзера." + Environment.NewLine + "Получено 52 баллов из 88", Header);
         Assert.Equal(23, ReportRows);
         Assert.True(PauseApplication.IsApplicationPause);
+        Assert.True(Get<GameObject>(Report, "_inputFIO").activeSelf);
         Assert.Equal("", Errors.ToString());
     }
 

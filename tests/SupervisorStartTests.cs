@@ -57,7 +57,7 @@ public abstract class SupervisorScene : SceneTest, System.IDisposable
         Gluh = Add<PreventerState>("_isOpen", true);
         var valve1 = Add<PreventerState>("_isPreventer", false, "_mnemoValve", Add<ValveState>());
         Valve2 = Add<PreventerState>("_isPreventer", false, "_mnemoValve", Add<ValveState>());
-        ThrottleValves = Enumerable.Range(0, 4).Select(_ => Add<ValveState>("_isOpen", true)).ToArray();
+        ThrottleValves = Enumerable.Range(0, 4).Select(_ => Add<ValveState>("_isOpen", true)).ToArray(); // left open in the scene
         LineValves = new[] { Add<ValveState>(), Add<ValveState>("_isOpen", true) };
         Locked = Make<Button>();
         DensityButton = Make<Button>();
@@ -216,7 +216,7 @@ public class SupervisorStartTests : SupervisorScene
         Assert.Equal("2.7", Label("_liquidVolume").text);
         Assert.Equal("170", Label("_pump1Bushing").text);
         Assert.Equal("Дроссель 2", Label("_throttle").text);
-        Assert.Equal(1, Panel.Throttle);
+        Assert.Equal(1, Panel.Throttle); // kept: the throttle lines are closed before the logic reads them
         Assert.True(Get<ConditionsMenuActivator>(Panel, "_menuActivator").IsSupervisorMode);
 
         Assert.Equal(new[] { 2000f, 2.7f, 1200f }, new[] { Depth.Value, Volume.Value, Density.Value });
