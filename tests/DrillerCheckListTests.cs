@@ -9,13 +9,6 @@ using Xunit;
 /// <summary>Builders for the driller's panel parts, wired as the scene wires them.</summary>
 public abstract class DrillerScene : SceneTest
 {
-    protected GameObject Obj()
-    {
-        var gameObject = new GameObject("Object");
-        gameObject.transform.SetParent(Root.transform);
-        return gameObject;
-    }
-
     protected MenuValue Menu(float value = 0, UnityAction<float> listener = null)
     {
         var menu = Make<MenuValue>(null, "_value", value, "_text", Make<Text>());
@@ -118,12 +111,6 @@ public abstract class DrillerScene : SceneTest
     {
         for (int i = 0; i < fields.Length; i += 2) Set(target, (string)fields[i], fields[i + 1]);
     }
-
-    protected static void RunUntil(Func<bool> done, float seconds = 60, float frame = 0.1f)
-    {
-        for (float t = 0; t < seconds && !done(); t += frame) Player.Frame(frame);
-        Assert.True(done());
-    }
 }
 
 public class DrillerCheckListTests : DrillerScene
@@ -206,7 +193,7 @@ public class DrillerCheckListTests : DrillerScene
             pumps[i].ChangePumpSpeed(60);
             switches[i].ChangeState();
         }
-        RunUntil(() => logic.IsManifoldFull);
+        Assert.True(RunUntil(() => logic.IsManifoldFull));
         fields["up"].text = (fluidOut.Value * 1.1f).ToString("0.0");
         up.Check(true);
         fields["down"].text = (fluidOut.Value * 0.9f).ToString("0.0");
@@ -226,9 +213,9 @@ public class DrillerCheckListTests : DrillerScene
         logic.AxialLoadChanged(12);
         rnd.ChangeState();
         list.CheckStep3();
-        RunUntil(() => logic.IsIndirectSignDetected);
+        Assert.True(RunUntil(() => logic.IsIndirectSignDetected));
         float depthAtSign = depth.Value;
-        RunUntil(() => depth.Value != depthAtSign);
+        Assert.True(RunUntil(() => depth.Value != depthAtSign));
         fields["_gasContentInput"].text = gas.ValueText;
         fields["_mechanicalSpeedInput"].text = mech.ValueText;
 
@@ -252,9 +239,9 @@ public class DrillerCheckListTests : DrillerScene
         rotation.OnValueChanged(60);
         list.CheckRotorStep7();
         list.CheckAxialLoadStep7();
-        RunUntil(() => logic.IsDirectSignDetected);
+        Assert.True(RunUntil(() => logic.IsDirectSignDetected));
         depthAtSign = depth.Value;
-        RunUntil(() => depth.Value != depthAtSign);
+        Assert.True(RunUntil(() => depth.Value != depthAtSign));
         fields["_rashodInput"].text = fluidOut.ValueText;
         fields["_wellDepthInput"].text = depth.ValueText;
 
@@ -273,7 +260,7 @@ public class DrillerCheckListTests : DrillerScene
         checker.Check();
         Player.Run(10.1f, 0.1f);
         list.CheckPPGStep10();
-        RunUntil(() => stabilization.IsStabilizationComplete, 500, 0.5f);
+        Assert.True(RunUntil(() => stabilization.IsStabilizationComplete, 500, 0.5f));
 
         for (int i = 0; i < 7; i++)
         {

@@ -69,12 +69,12 @@ public class DrillerPreventerTests : DrillerScene
 
         battery.DecreaseValue(true);
         Assert.Equal(19, gauge.currentValue);
-        RunUntil(() => motor.isPlaying, 2);
+        Assert.True(RunUntil(() => motor.isPlaying, 2));
         float low = gauge.currentValue;
         Assert.True(low < 18);
         battery.DecreaseValue(true);
         Assert.Equal(low, gauge.currentValue);
-        RunUntil(() => !motor.isPlaying, 3);
+        Assert.True(RunUntil(() => !motor.isPlaying, 3));
         Assert.Equal(20, gauge.currentValue);
     }
 

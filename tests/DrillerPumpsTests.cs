@@ -29,13 +29,6 @@ public abstract class DrillerRig : SceneTest
     protected ChiselLoadMM Chisel;
     protected Text Header;
 
-    protected GameObject Obj(string name, GameObject parent = null)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent((parent ?? Root).transform);
-        return go;
-    }
-
     protected T Idle<T>() where T : Component => Make<T>(null, Dormant);
 
     protected MenuValue Value(string name, float value = 0)
@@ -189,13 +182,6 @@ public abstract class DrillerRig : SceneTest
         Set(Logic, "_checkList", CheckList); Set(Logic, "_conditions", Conditions); Set(Logic, "_time", time);
         foreach (string input in new[] { "_pritokInput", "_rashodInput", "_solutionDensityInput", "_trubPressureInput", "_zatrubPressureInput", "_wellDepthInput", "_gasContentInput", "_mechanicalSpeedInput" })
             Set(Logic, input, Idle<InputCheckClass>());
-    }
-
-    /// <summary>Runs frames of the given length until the condition holds; false after the time limit.</summary>
-    protected static bool RunUntil(System.Func<bool> done, float limit, float frame = 0.1f)
-    {
-        for (float t = 0; t < limit && !done(); t += frame) Player.Frame(frame);
-        return done();
     }
 }
 

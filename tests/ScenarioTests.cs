@@ -5,13 +5,6 @@ using Xunit;
 
 public class ScenarioTests : SceneTest
 {
-    private GameObject Obj(string name, GameObject parent = null)
-    {
-        var gameObject = new GameObject(name);
-        gameObject.transform.SetParent((parent ?? Root).transform);
-        return gameObject;
-    }
-
     private T Step<T>(ScenarioEditor editor) where T : Component
     {
         var step = Make<T>(typeof(T).Name, editor.gameObject);

@@ -61,6 +61,21 @@ public abstract class SceneTest
 
     protected static void Set(object target, string field, object value) => Player.Set(target, field, value);
 
+    /// <summary>A new empty object under parent (the scene root by default).</summary>
+    protected GameObject Obj(string name = "Object", GameObject parent = null)
+    {
+        var gameObject = new GameObject(name);
+        gameObject.transform.SetParent((parent ?? Root).transform);
+        return gameObject;
+    }
+
+    /// <summary>Runs frames of the given length until the condition holds; false after the time limit.</summary>
+    protected static bool RunUntil(Func<bool> done, float limit = 60, float frame = 0.1f)
+    {
+        for (float t = 0; t < limit && !done(); t += frame) Player.Frame(frame);
+        return done();
+    }
+
     /// <summary>Activates the scene (Awake, OnEnable) and runs its first frame (Start).</summary>
     protected void Play()
     {
