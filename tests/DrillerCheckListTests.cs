@@ -106,11 +106,6 @@ public abstract class DrillerScene : SceneTest
             "_finishButton", Make<Button>(), "_pauseButton", Make<Button>());
         return report;
     }
-
-    protected static void SetAll(object target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2) Set(target, (string)fields[i], fields[i + 1]);
-    }
 }
 
 public class DrillerCheckListTests : DrillerScene

@@ -55,11 +55,17 @@ public abstract class SceneTest
     protected T Make<T>(GameObject parent, params object[] fields) where T : Component
     {
         T component = Make<T>(null, parent);
-        for (int i = 0; i < fields.Length; i += 2) Player.Set(component, (string)fields[i], fields[i + 1]);
+        SetAll(component, fields);
         return component;
     }
 
     protected static void Set(object target, string field, object value) => Player.Set(target, field, value);
+
+    /// <summary>Sets serialized fields from pairs of name and value.</summary>
+    protected static void SetAll(object target, params object[] fields)
+    {
+        for (int i = 0; i < fields.Length; i += 2) Player.Set(target, (string)fields[i], fields[i + 1]);
+    }
 
     /// <summary>A new empty object under parent (the scene root by default).</summary>
     protected GameObject Obj(string name = "Object", GameObject parent = null)
