@@ -12,11 +12,15 @@ public static class Program
     private static readonly GameObject Scene = new GameObject("DrillerExam");
 
     /// <summary>A new object under parent (the scene by default) holding a T, its serialized fields set from pairs of name and value.</summary>
-    private static T Make<T>(GameObject parent, params object[] fields) where T : Component
+    private static T Make<T>(GameObject parent, params object[] fields) where T : Component =>
+        Set(Obj(typeof(T).Name, parent).AddComponent<T>(), fields);
+
+    /// <summary>A new empty object under parent (the scene by default).</summary>
+    private static GameObject Obj(string name = "Object", GameObject parent = null)
     {
-        var gameObject = new GameObject(typeof(T).Name);
+        var gameObject = new GameObject(name);
         gameObject.transform.SetParent((parent ?? Scene).transform);
-        return Set(gameObject.AddComponent<T>(), fields);
+        return gameObject;
     }
 
     /// <summary>Sets serialized fields, as the editor does, from pairs of name and value.</summary>
@@ -25,8 +29,6 @@ public static class Program
         for (int i = 0; i < fields.Length; i += 2) Player.Set(target, (string)fields[i], fields[i + 1]);
         return target;
     }
-
-    private static GameObject Obj() => Make<Transform>(null).gameObject;
 
     private static MenuValue Value(float value = 0, FloatEvent changed = null) =>
         Make<MenuValue>(null, "_text", Make<Text>(null), "_value", value, "_event", changed ?? new FloatEvent());
