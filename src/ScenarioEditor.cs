@@ -1,10 +1,11 @@
 /*
  * Runs a scenario's steps, which are this object's direct children, one after another. A step
  * begins when its object is activated and sent Setup(this); the step calls StepFinish when it is
- * done, which begins the next one. After the last step, or once isFinished is set from outside,
- * no further step begins. Steps add their records to ReportStorage and their marks through
+ * done, and the next one begins on the editor's next frame, after the finishing step has run to its
+ * end. After the last step, or once isFinished is set from outside, no further step begins. Steps add their records to ReportStorage and their marks through
  * AddToReport.
  */
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,9 +23,6 @@ public class ScenarioEditor : MonoBehaviour
     private int _passedCount;
     private int _failedCount;
 
-    public int PassedCount => _passedCount;
-    public int FailedCount => _failedCount;
-
     private void Start()
     {
         BeginStep(0);
@@ -32,6 +30,12 @@ public class ScenarioEditor : MonoBehaviour
 
     public void StepFinish()
     {
+        StartCoroutine(NextStep());
+    }
+
+    private IEnumerator NextStep()
+    {
+        yield return null;
         BeginStep(_currentStep + 1);
     }
 

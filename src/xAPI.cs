@@ -1,6 +1,7 @@
 /*
  * Connects the exam to the LMS. ReporterToLMS fills the score fields and the mode, role and variant,
- * hands over the run's records with AppendDataToReport and calls CommitToLRS, which posts one xAPI
+ * hands over the run's records with AppendDataToReport and calls CommitToLRS, which adds the step
+ * records and effects of the scene's scenario (_scenarioEditor, when set) and posts one xAPI
  * "completed" statement as JSON to the learning record store at _endpoint.
  */
 using System.Collections;
@@ -14,6 +15,7 @@ public class xAPI : MonoBehaviour
     [SerializeField] private string _endpoint;
     [SerializeField] private string _actorMbox;
     [SerializeField] private string _activityId;
+    [SerializeField] private ScenarioEditor _scenarioEditor;
 
     public float max;
     public float min;
@@ -34,6 +36,10 @@ public class xAPI : MonoBehaviour
 
     public void CommitToLRS()
     {
+        if (_scenarioEditor != null)
+        {
+            AppendDataToReport(_scenarioEditor.ReportStorage);
+        }
         var statement = new
         {
             actor = new { mbox = _actorMbox },

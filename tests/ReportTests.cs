@@ -6,8 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using Microsoft.AspNetCore.Builder;
-using Newtonsoft.Json.Linq;
 using Scenarios;
 using UglyToad.PdfPig;
 using UnityEngine;
@@ -16,10 +14,8 @@ using XCharts.Runtime;
 using Xunit;
 
 /// <summary>The end of an exam: report screen, PDF, captures with uploads, LMS statement.</summary>
-public class ReportTests : SceneTest, IDisposable
+public class ReportTests : SceneTest
 {
-    private readonly string _store = Path.Combine(Path.GetTempPath(), "simulator-store-" + Guid.NewGuid().ToString("N"));
-    private WebApplication _server;
     private Report _report;
     private ReporterToLMS _lms;
     private DrillingCheckList _drillerList;
@@ -32,16 +28,6 @@ public class ReportTests : SceneTest, IDisposable
     private TestScreen _charts;
     private ScreenDampingList _killSheet;
 
-    public void Dispose() => _server?.StopAsync().Wait();
-
-    /// <summary>The stand-in servers in this process; returns their address.</summary>
-    private string Serve()
-    {
-        _server = Servers.StubServers.Build(new[] { _store, "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
-        _server.StartAsync().Wait();
-        return _server.Urls.First();
-    }
-
     /// <summary>An address on a loopback port that nothing listens on.</summary>
     private static string ClosedPort()
     {
@@ -52,29 +38,10 @@ public class ReportTests : SceneTest, IDisposable
         return "http://127.0.0.1:" + port;
     }
 
-    private static bool RunUntil(Func<bool> done, float frame = 0.1f)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(5)) Player.Frame(frame);
-        return done();
-    }
-
     private static string PdfText(string path)
     {
         using var pdf = PdfDocument.Open(path);
         return string.Join(" ", pdf.GetPages().Select(p => p.Text));
-    }
-
-    /// <summary>The one statement the LRS holds, once it is written.</summary>
-    private JObject Statement()
-    {
-        JObject statement = null;
-        Assert.True(RunUntil(() =>
-        {
-            try { statement = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(_store, "xapi")).Single())); }
-            catch (Exception) { }
-            return statement != null;
-        }));
-        return statement;
     }
 
     private static string Field(object target, string name) =>
@@ -187,7 +154,7 @@ public class ReportTests : SceneTest, IDisposable
         Assert.Contains("Дата прохождения экзамена: " + DateTime.Now.ToString("dd/MM/yyyy") + " ФИО студента: " + _fio.text, text);
         if (supervisor)
         {
-            Assert.True(RunUntil(() => _exit2.interactable));
+            Assert.True(WaitUntil(() => _exit2.interactable));
             Assert.Equal(6, Directory.GetFiles(Path.Combine(folder, "Графики"), "*.png").Length);
             Assert.Equal(2, Directory.GetFiles(Path.Combine(folder, "Лист глушения"), "*.png").Length);
         }
@@ -233,10 +200,10 @@ public class ReportTests : SceneTest, IDisposable
         string folder = Path.Combine(Desktop, "R3");
         _charts.TakeScreen(folder);
 
-        Assert.True(RunUntil(() => _exit.interactable && _exit2.interactable));
+        Assert.True(WaitUntil(() => _exit.interactable && _exit2.interactable));
         Assert.Equal(6, Directory.GetFiles(Path.Combine(folder, "Графики"), "*.png").Length);
         Assert.Equal(new[] { "1.png", "2.png" }, Directory.GetFiles(Path.Combine(folder, "Лист глушения")).Select(Path.GetFileName).OrderBy(n => n));
-        var uploads = Directory.GetFiles(Path.Combine(_store, "mimg")).Select(Path.GetFileName).ToList();
+        var uploads = Directory.GetFiles(Path.Combine(Store, "mimg")).Select(Path.GetFileName).ToList();
         Assert.Equal(8, uploads.Count);
         Assert.Equal(8, Records().Count);
         Assert.All(uploads, n => Assert.Single(Records(), r => r.definition_description.EndsWith(" " + server + "/mimg/" + n)));
@@ -252,7 +219,7 @@ public class ReportTests : SceneTest, IDisposable
         {
             BuildScene(reportNeeded: true, server: ClosedPort());
             _charts.TakeScreen(Path.Combine(Desktop, "R3-unreachable"));
-            Assert.True(RunUntil(() => _exit.interactable && _exit2.interactable && errors.ToString().Contains("LRS: ")));
+            Assert.True(WaitUntil(() => _exit.interactable && _exit2.interactable && errors.ToString().Contains("LRS: ")));
         }
         finally
         {
@@ -292,7 +259,7 @@ public class ReportTests : SceneTest, IDisposable
 
         var statement = Statement();
         Thread.Sleep(200);
-        Assert.Single(Directory.GetFiles(Path.Combine(_store, "xapi")));
+        Assert.Single(Directory.GetFiles(Path.Combine(Store, "xapi")));
         Assert.Equal(70f, (float)statement["result"]["score"]["raw"]);
         Assert.Equal(88f, (float)statement["result"]["score"]["max"]);
         var extensions = statement["context"]["extensions"];

@@ -1,3 +1,4 @@
+using System.Linq;
 using Scenarios;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,8 +32,10 @@ public class ScenarioTests : SceneTest
         Make<Scenario_wait_value>(group.gameObject, "_value", pressure, "A", 2f, "B", 5f);
         Time.timeScale = 2;
         Play();
-
         Assert.True(flag.on);
+        Assert.False(waiter.gameObject.activeSelf);
+        Player.Frame(0.02f);
+
         Assert.True(waiter.gameObject.activeSelf);
         Player.Run(1.9f);
         Assert.True(waiter.gameObject.activeSelf);
@@ -43,8 +46,7 @@ public class ScenarioTests : SceneTest
 
         Player.Run(0.6f);
         valve.SetValue(1);
-        Assert.Equal(1, editor.FailedCount);
-        Assert.Equal("Неверные действия с объектом :Задвижка. ", editor.ReportStorage.ReportStorageEffextsList[0].definition_description);
+        Assert.Equal("Неверные действия с объектом :Задвижка. ", Assert.Single(editor.ReportStorage.ReportStorageEffextsList).definition_description);
         Player.Run(0.6f);
         pressure.SetValue(7);
         Assert.False(editor.Напоминалка.activeSelf);
@@ -55,10 +57,66 @@ public class ScenarioTests : SceneTest
         pressure.SetValue(5);
         Player.Frame(0.02f);
         Assert.False(group.gameObject.activeSelf);
-        Assert.Equal(1, editor.PassedCount);
         var record = Assert.Single(editor.ReportStorage.ReportStorageStepsList);
         Assert.Equal(("Давление выставлено", 1f), (record.definition_description, record.passed));
+        Assert.False(editor.isFinished);
+        Player.Frame(0.02f);
         Assert.True(editor.isFinished);
+    }
+
+    /// <summary>A scenario whose steps are wait groups, each waiting for its value within A..B.</summary>
+    private ScenarioEditor Groups(params (Scenario_value value, float a, float b)[] waits)
+    {
+        var editor = Make<ScenarioEditor>("Scenario");
+        editor.Напоминалка = Obj("Reminder");
+        editor.Напоминалка_текст = Make<Text>("ReminderText");
+        foreach (var (value, a, b) in waits)
+        {
+            var group = Step<Scenario_wait_group_values>(editor);
+            group.ToReportString = value.comment + " " + a + ".." + b;
+            Make<Scenario_wait_value>(group.gameObject, "_value", value, "A", a, "B", b);
+        }
+        return editor;
+    }
+
+    [Fact]
+    public void E1_NextGroupWatchingTheSameValue_TakesItsChangeAsRight()
+    {
+        var density = Make<Scenario_value>(null, "comment", "Плотность раствора");
+        var editor = Groups((density, 1.18f, 1.22f), (density, 1.30f, 1.34f));
+        Play();
+        Player.Run(1.1f);
+        density.SetValue(1.2f);
+        Player.Run(2);
+        density.SetValue(1.32f);
+        Player.Run(0.1f);
+
+        Assert.Empty(editor.ReportStorage.ReportStorageEffextsList);
+        Assert.Equal(new[] { "Плотность раствора 1.18..1.22", "Плотность раствора 1.3..1.34" },
+            editor.ReportStorage.ReportStorageStepsList.Select(r => r.definition_description));
+        Assert.True(editor.isFinished);
+    }
+
+    [Fact]
+    public void E1_ScenarioRecords_ReachTheLmsStatement()
+    {
+        var xapi = Make<xAPI>(null, "_endpoint", Serve() + "/xapi/statements", "_activityId", "http://example.invalid/simulator");
+        var lms = Make<ReporterToLMS>(null, "_xAPI", xapi, "_isReportNeeded", true);
+        var pressure = Make<Scenario_value>(null, "comment", "Давление");
+        var valve = Make<Scenario_value>(null, "comment", "Задвижка");
+        var editor = Groups((pressure, 2, 5));
+        Set(xapi, "_scenarioEditor", editor);
+        Play();
+        Player.Run(1.1f);
+        valve.SetValue(1);
+        Player.Run(1.1f);
+        pressure.SetValue(3);
+        Player.Run(0.1f);
+        lms.SendReport();
+
+        var extensions = Statement()["context"]["extensions"];
+        Assert.Equal("Давление 2..5", (string)Assert.Single(extensions["http://example.invalid/simulator/steps"])["definition_description"]);
+        Assert.Equal("Неверные действия с объектом :Задвижка. ", (string)Assert.Single(extensions["http://example.invalid/simulator/effects"])["definition_description"]);
     }
 
     [Fact]

@@ -1,7 +1,11 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +13,8 @@ using Xunit;
 
 /// <summary>
 /// Builds a scene as Unity loads one: objects under an inactive root, fields set, then the root
-/// activated. Every test starts from a clean stand-in, with the desktop in a temporary home.
+/// activated. Every test starts from a clean stand-in, with the desktop in a temporary home, and
+/// with the stand-in servers of an earlier test stopped.
 /// </summary>
 public abstract class SceneTest
 {
@@ -33,9 +38,13 @@ public abstract class SceneTest
     }
 
     protected readonly GameObject Root;
+    protected readonly string Store = Path.Combine(Path.GetTempPath(), "simulator-store-" + Guid.NewGuid().ToString("N"));
+    private static WebApplication _server;
 
     protected SceneTest()
     {
+        _server?.StopAsync().Wait();
+        _server = null;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Player.Reset();
         PauseApplication.IsApplicationPause = false;
@@ -87,5 +96,33 @@ public abstract class SceneTest
     {
         Root.SetActive(true);
         Player.Frame(0.02f);
+    }
+
+    /// <summary>Starts the stand-in servers in this process, storing into Store; returns their address.</summary>
+    protected string Serve()
+    {
+        _server = Servers.StubServers.Build(new[] { Store, "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
+        _server.StartAsync().Wait();
+        return _server.Urls.First();
+    }
+
+    /// <summary>Runs frames until the condition holds; false after ten seconds of real time (for answers over HTTP).</summary>
+    protected static bool WaitUntil(Func<bool> done, float frame = 0.1f)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(5)) Player.Frame(frame);
+        return done();
+    }
+
+    /// <summary>The one statement the LRS holds, once it is written.</summary>
+    protected JObject Statement()
+    {
+        JObject statement = null;
+        Assert.True(WaitUntil(() =>
+        {
+            try { statement = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(Store, "xapi")).Single())); }
+            catch (Exception) { }
+            return statement != null;
+        }));
+        return statement;
     }
 }
