@@ -71,9 +71,9 @@ public class ReportToDesktop : MonoBehaviour
 
             try
             {
-                // OpenOrCreate opens an existing report of the same name instead of failing, so
-                // each run writes to the same path again.
-                PdfWriter.GetInstance(doc, new FileStream(path, FileMode.OpenOrCreate));
+                // Create replaces an existing report of the same name, so each run writes the
+                // same path afresh.
+                PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
             }
             catch (Exception e)
             {
@@ -145,7 +145,7 @@ public class ReportToDesktop : MonoBehaviour
             iTextSharp.text.Font font = new iTextSharp.text.Font(BaseFont.CreateFont(Path.Combine(Application.streamingAssetsPath, "Roboto-Regular.ttf"), BaseFont.IDENTITY_H, false), 12f, iTextSharp.text.Font.NORMAL);
             try
             {
-                PdfWriter.GetInstance(doc, new FileStream(path, FileMode.OpenOrCreate));
+                PdfWriter.GetInstance(doc, new FileStream(path, FileMode.Create));
             }
             catch (Exception e)
             {

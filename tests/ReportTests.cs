@@ -160,6 +160,33 @@ public class ReportTests : SceneTest
         }
     }
 
+    [Fact]
+    public void R1_SupervisorReport_CloseValveRowPassesOnlyAtFullPoints()
+    {
+        BuildScene();
+        _report.GenerateReportSupervisor(70);
+
+        var row = Enumerable.Range(0, _rows.childCount).Select(i => _rows.GetChild(i).GetComponent<ReportStep>())
+            .Single(r => r.SendResultForXAPI().StartsWith("Закрытие коренной гидравлической задвижки."));
+        Assert.EndsWith("Количество баллов: 0/2.", row.SendResultForXAPI());
+        Assert.False(row.IsStepCorrect);
+    }
+
+    [Fact]
+    public void R2_ReportWrittenAgain_ReplacesTheOldFile()
+    {
+        BuildScene();
+        _report.GenerateReport(60, false);
+        _fio.text = "Кузнецов Эдуард Вячеславович-Щукин Юлий Фёдорович Жаботинский";
+        _report.AcceptFIO();
+        _fio.text = "Кузнецов Иван";
+        _report.AcceptFIO();
+
+        string path = Path.Combine(Desktop, "Отчет Кузнецов.pdf");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(path, System.Text.Encoding.Latin1), "%%EOF"));
+        Assert.Contains("ФИО студента: Кузнецов Иван Подпись", PdfText(path));
+    }
+
     [Theory]
     [InlineData(false, "Чек-лист бурильщика. ПРОВАЛ. Гидроразрыв пласта. Экзамен НЕ сдан.", "из 67.5", 49)]
     [InlineData(true, "Чек-лист супервайзера. ПРОВАЛ. Гидроразрыв пласта. Экзамен НЕ сдан.", "из 88", 23)]

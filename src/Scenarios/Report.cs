@@ -199,7 +199,8 @@ namespace Scenarios
                 String.Format("Количество баллов: {0}/2.", _supervisorCheckList.DisablePumpReaction),
                 _supervisorCheckList.DisablePumpReaction == 2);
             AddNewElement("Закрытие коренной гидравлической задвижки.",
-                String.Format("Количество баллов: {0}/2.", _supervisorCheckList.CloseValveReaction));
+                String.Format("Количество баллов: {0}/2.", _supervisorCheckList.CloseValveReaction),
+                _supervisorCheckList.CloseValveReaction == 2);
             AddNewElement("Принятие решения.",
                 String.Format("Количество баллов: {0}/4.", _supervisorCheckList.MakeDecisionReaction), 
                 _supervisorCheckList.MakeDecisionReaction == 4);
