@@ -1,9 +1,9 @@
 /*
  * Runs a scenario's steps, which are this object's direct children, one after another. A step
  * begins when its object is activated and sent Setup(this); the step calls StepFinish when it is
- * done, and the next one begins on the editor's next frame, after the finishing step has run to its
- * end. After the last step, or once isFinished is set from outside, no further step begins. Steps add their records to ReportStorage and their marks through
- * AddToReport.
+ * done, and the next one begins on the editor's next frame, after the finishing step has run to
+ * its end. After the last step, or once isFinished is set from outside, no further step begins.
+ * Steps add their records to ReportStorage and their marks through AddToReport.
  */
 using System.Collections;
 using UnityEngine;
