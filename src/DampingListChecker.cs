@@ -2,7 +2,8 @@
  * Scores a trainee's entered answers against the expected values of a DampingListStartConditions
  * object and adds the points to the SupervisorCheckList total. Each field is locked after it is
  * read, so it cannot be edited again. SetConditions must be called before CheckDampingList;
- * otherwise every check dereferences a null _conditions. Text that fails to parse scores nothing.
+ * otherwise every check dereferences a null _conditions. A comma is read as the decimal point, as
+ * the dot is, and text that fails to parse scores nothing.
  * A wrong or unreadable entry in _4 or _63 also sets _isProval, which decides whether
  * CheckDampingList ends by calling ProvalDumpingList or by enabling the supervisor buttons.
  */
@@ -55,11 +56,10 @@ public class DampingListChecker : MonoBehaviour
 
     /// <summary>
     /// float.Parse throws a FormatException when the text is empty or not a number, so these
-    /// properties need a field that already holds a number; the invariant culture reads a dot as
-    /// the decimal point.
+    /// properties need a field that already holds a number; a comma or a dot is the decimal point.
     /// </summary>
-    public float _4Value => float.Parse(_4.text, NumberStyles.Any, CultureInfo.InvariantCulture);
-    public float _63Value => float.Parse(_63.text, NumberStyles.Any, CultureInfo.InvariantCulture);
+    public float _4Value => float.Parse(_4.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture);
+    public float _63Value => float.Parse(_63.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture);
 
     /// <summary>
     /// Each call adds to the total without clearing it. A fully correct form adds 22.5 points: 23
@@ -117,7 +117,7 @@ public class DampingListChecker : MonoBehaviour
 
     private void CheckInputValue72()
     {
-        if (float.TryParse(_72.text, NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
+        if (float.TryParse(_72.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
         {
             // Accepted within 0.01 of the expected value for 0.5 points; an unparseable entry just
             // scores nothing.
@@ -131,7 +131,7 @@ public class DampingListChecker : MonoBehaviour
 
     private void CheckInputValue71()
     {
-        if (float.TryParse(_71.text, NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
+        if (float.TryParse(_71.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
         {
             // Tighter tolerance than _72: the entry must be within 0.001.
             if (Math.Abs(result - _conditions._71g) < 0.001f)
@@ -144,7 +144,7 @@ public class DampingListChecker : MonoBehaviour
 
     private void CheckInputValue63()
     {
-        if (float.TryParse(_63.text, NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
+        if (float.TryParse(_63.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
         {
             // Needs a match within 0.0001 for 2 points; anything else, including empty text, sets
             // _isProval.
@@ -166,7 +166,7 @@ public class DampingListChecker : MonoBehaviour
 
     private void CheckInputValue4()
     {
-        if (float.TryParse(_4.text, NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
+        if (float.TryParse(_4.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
         {
             // Only the whole part of the entry counts: 57.8 floors to 57 and passes if the
             // expected value is 57, while 56.99 floors to 56 and fails, which sets _isProval.
@@ -188,7 +188,7 @@ public class DampingListChecker : MonoBehaviour
 
     private void CheckInputValue3()
     {
-        if (float.TryParse(_3.text, NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
+        if (float.TryParse(_3.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
         {
             // Truncates to two decimals before comparing: 1.239 × 100 + 0.001 = 123.901, which
             // floors to 123 and gives 1.23. The added 0.001 keeps a product such as 1.23 × 100
@@ -203,7 +203,7 @@ public class DampingListChecker : MonoBehaviour
 
     private void CheckInputValueToOverInt(InputField inputField, float neededValue)
     {
-        if (float.TryParse(inputField.text, NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
+        if (float.TryParse(inputField.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out float result))
         {
             // Both sides are rounded up before comparing, so 12.1 and 12.7 both become 13 and
             // match, while 12.0 against 12.7 gives 12 versus 13 and scores nothing.
@@ -220,7 +220,7 @@ public class DampingListChecker : MonoBehaviour
         // With NumberStyles.Any, int.TryParse accepts a zero fraction such as "95.0" but rejects
         // "95.5", which scores nothing. With an expected 100 and diff 10, entries from 90 to 110
         // earn 0.5.
-        if (int.TryParse(inputField.text, NumberStyles.Any, CultureInfo.InvariantCulture, out int result))
+        if (int.TryParse(inputField.text.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out int result))
         {
             if (Math.Abs(result - neededValue) <= diff)
             {

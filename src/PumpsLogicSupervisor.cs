@@ -970,9 +970,9 @@ public class PumpsLogicSupervisor : MonoBehaviour
 
     /// <summary>
     /// overalK is the fraction of V_BK + V_KPLitres pumped after the first V_Pov worth of strokes,
-    /// so it is negative until then and E clamps to 0. overalS combines the density expression with
-    /// both pumps' pressure curves. E follows overalK × overalS up to full overalS once overalK
-    /// passes 1. With no flow, E keeps its last value.
+    /// so it is negative until then and E clamps to 0. overalS is the density rise (new − old)
+    /// times both pumps' pressure curves, as pump pressure scales with density. E follows overalK ×
+    /// overalS up to full overalS once overalK passes 1. With no flow, E keeps its last value.
     /// </summary>
     private void CalculatePipePressureChangedDensity() {
         if (!IsSupervisor) {
@@ -995,7 +995,7 @@ public class PumpsLogicSupervisor : MonoBehaviour
 
         float overalK = (Mathf.FloorToInt(_countStepsAfterChangeDensityPump1) + Mathf.FloorToInt(_countStepsAfterChangeDensityPump2) - V_Pov * (_pump1.Speed + _pump2.Speed) / overalQ) / ((V_BK + V_KPLitres) * (_pump1.Speed + _pump2.Speed) / overalQ);
 
-        float overalS = (_newLiquidDensity / _oldLiquidDensity - _oldLiquidDensity) * ((_pump1.CurrentBushing.MaxPressure + _emergencyDoloto) * Mathf.Pow(_pump1.Speed / 125f, 2f) + (_pump2.CurrentBushing.MaxPressure + _emergencyDoloto) * Mathf.Pow(_pump2.Speed / 125f, 2f));
+        float overalS = (_newLiquidDensity - _oldLiquidDensity) * ((_pump1.CurrentBushing.MaxPressure + _emergencyDoloto) * Mathf.Pow(_pump1.Speed / 125f, 2f) + (_pump2.CurrentBushing.MaxPressure + _emergencyDoloto) * Mathf.Pow(_pump2.Speed / 125f, 2f));
 
         if (overalK > 1f) {
             _pipePressureE = overalS;
@@ -1450,10 +1450,10 @@ public class PumpsLogicSupervisor : MonoBehaviour
     /// <summary>
     /// Splits the total strokes into 20 intervals and zeroes the control point for each recorded
     /// stroke. With 200 strokes the interval is 10, so a bad count of 57 clears point 5; counts
-    /// that map to 20 or more are skipped.
+    /// that map to 20 or more are skipped. Under 20 strokes the interval is one stroke.
     /// </summary>
     public void CalculatePlastControlPoints() {
-        int pointStepIndex = Mathf.FloorToInt((Mathf.FloorToInt(_countTotalStepsPump1) + Mathf.FloorToInt(_countTotalStepsPump2)) / 20f);
+        int pointStepIndex = Math.Max(1, Mathf.FloorToInt((Mathf.FloorToInt(_countTotalStepsPump1) + Mathf.FloorToInt(_countTotalStepsPump2)) / 20f));
 
         for (int i = 0; i < _incorrectStepsDownHolePressure.Count; i++) {
             int countOfControlPoint = _incorrectStepsDownHolePressure[i] / pointStepIndex;

@@ -90,6 +90,16 @@ public class SupervisorCheckListTests : SupervisorScene
         Assert.Equal(0, CheckList.Conclusion);
     }
 
+    [Fact]
+    public void S5_FinishUnder20Strokes_ControlPointsOneAStroke()
+    {
+        StartKill();
+        Player.Run(4, 0.1f); // 7 strokes, the bottom hole pressure out of range at strokes 4 to 7
+        CheckList.Finish();
+        // 1 manifold + 20 weak formation + 16 bottom hole: one control point a stroke
+        Assert.Equal("Чек-лист супервайзера." + Environment.NewLine + "Получено 37 баллов из 88", Header);
+    }
+
     [Theory]
     [InlineData("Proval", "Чек-лист супервайзера. ПРОВАЛ. Отказ. Экзамен НЕ сдан.\nПолучено 0 баллов из 88")]
     [InlineData("ProvalDumpingList", "Чек-лист супервайзера. ПРОВАЛ. Неверный расчет параметров листа глушения. Экзамен НЕ сдан.\nПолучено 0 баллов из 88")]

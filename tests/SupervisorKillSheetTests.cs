@@ -78,6 +78,7 @@ public class SupervisorKillSheetTests : SupervisorScene
     [InlineData("_72", "abc", 22)]
     [InlineData("_4", "56.99", 20.5, true)]
     [InlineData("_63", "1.26", 20.5, true)]
+    [InlineData("_63", "1,25", 22.5)] // a comma as the decimal point, as the form shows the given values
     [InlineData("_63", "", 20.5, true)]
     public void S2_KillSheetAnswer_ScoresByTolerance_WrongMaaspOrDensityFails(string field, string text, float points, bool fails = false)
     {

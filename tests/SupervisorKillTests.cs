@@ -68,8 +68,8 @@ public class SupervisorKillTests : SupervisorScene
     /// Pumping alone moves them by about -1 (pipe) and -1.8 (annulus) in 10 s.</summary>
     [Theory]
     [InlineData(0, -246.9, -25, 0)]      // the pump fails: its pressure ramps to zero
-    [InlineData(1, 164.9, -1.8, -1)]     // bit pressure rises by 150 x (120/125)^2 x 1.2
-    [InlineData(2, -166.9, -1.8, -1)]    // and falls
+    [InlineData(1, 192.5, -1.8, -1)]     // bit pressure rises by 150 x (120/125)^2 x 1.4, the kill fluid filling the pipe
+    [InlineData(2, -194.6, -1.8, -1)]    // and falls
     [InlineData(3, 4, 3.2, -7.6)]        // choke plugging: both rise 0.5 a second until valve 2 closes
     [InlineData(4, -6, -6.8, 5.5)]       // choke washout: both fall
     public void S4_Emergency_ChangesPressuresByKind(int emergency, double pipe, double annulus, double sealedPipe)
