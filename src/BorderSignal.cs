@@ -1,7 +1,8 @@
 /*
  * Drives a value-entry window. The input is cleaned as it is typed, and Cancel hides the window.
  * Accept parses the text with the invariant culture, raises valueAccepted with the number and then
- * hides the window. An empty field makes Accept do nothing and leaves the window open.
+ * hides the window. An empty field, or text that is no number (such as "." or "1.2.3"), makes
+ * Accept do nothing and leaves the window open.
  */
 using System;
 using System.Globalization;
@@ -48,9 +49,8 @@ public class BorderSignal : MonoBehaviour
     {
         // Subscribers run before the window is deactivated; because of the cleaning listener, an
         // entry typed as "12,5" arrives as 12.5.
-        if (inputValue.text != "")
+        if (float.TryParse(inputValue.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
         {
-            float value = float.Parse(inputValue.text, CultureInfo.InvariantCulture);
             //метод оповещения всех подписчиков события valueAccepted данными value
             valueAccepted?.Invoke(value);
             HideWindow();

@@ -28,7 +28,7 @@ public class NewButtonUI : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (eventData.button != PointerEventData.InputButton.Left || _enabled == false)
+        if (eventData.button != PointerEventData.InputButton.Left || _enabled == false || _isMouseDown == false)
             return;
 
         _onMouseUp?.Invoke();

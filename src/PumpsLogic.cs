@@ -92,8 +92,8 @@ public class PumpsLogic : MonoBehaviour
     private bool _isPump2On;
 
     /// <summary>
-    /// Values captured at the moment a pump is switched off; the Update lerps run from these to
-    /// zero.
+    /// Values captured at the moment a pump is switched off, and again whenever its pressure ramp
+    /// restarts; the Update lerps run from these to zero.
     /// </summary>
     private float _oldPTrub1;
     private float _oldPTrub2;
@@ -192,10 +192,11 @@ public class PumpsLogic : MonoBehaviour
                     {
                         _pump1Decrease = false;
                         // While both pumps were ramping, each duration came from their combined
-                        // pressure; when this one finishes, the other's timer restarts with a
-                        // duration from its own current pressure.
+                        // pressure; when this one finishes, the other's ramp restarts from its own
+                        // current pressure, with a duration from it.
                         if (_pump2Decrease)
                         {
+                            _oldPTrub2 = _pTrubValue2;
                             _timer2Pressure = 0;
                             _timer2PressureMax = _pTrubValue2 / 5;
 
@@ -223,6 +224,7 @@ public class PumpsLogic : MonoBehaviour
                         _pump2Decrease = false;
                         if (_pump1Decrease)
                         {
+                            _oldPTrub1 = _pTrubValue1;
                             _timer1Pressure = 0;
                             _timer1PressureMax = _pTrubValue1 / 5;
                         }
@@ -238,6 +240,8 @@ public class PumpsLogic : MonoBehaviour
             {
                 _timer1 = 0;
                 _timer2 = 0;
+                _timer1Pressure = 0;
+                _timer2Pressure = 0;
             }
         }
         else
@@ -515,8 +519,8 @@ public class PumpsLogic : MonoBehaviour
             return;
         }
         // When switched off, the current values become the ramp start. If the other pump is also
-        // ramping, both durations use the combined pressure so they end together, for example (30
-        // + 20) / 5 = 10 s for each.
+        // ramping, its ramp restarts from its current pressure, and both durations use the
+        // combined pressure so they end together, for example (30 + 20) / 5 = 10 s for each.
         if (_isPump1On && !_pump1.IsOn)
         {
             _oldPTrub1 = _pTrubValue1;
@@ -524,6 +528,7 @@ public class PumpsLogic : MonoBehaviour
             _timer1PressureMax = _pump2Decrease ? (_pTrubValue2 + _pTrubValue1) / 5 : _pTrubValue1 / 5;
             if (_pump2Decrease)
             {
+                _oldPTrub2 = _pTrubValue2;
                 _timer2PressureMax = (_pTrubValue2 + _pTrubValue1) / 5;
                 _timer2Pressure = 0;
             }
@@ -544,6 +549,7 @@ public class PumpsLogic : MonoBehaviour
             _pump1Decrease = false;
             if (_pump2Decrease)
             {
+                _oldPTrub2 = _pTrubValue2;
                 _timer2Pressure = 0;
                 _timer2PressureMax = _pTrubValue2 / 5;
             }
@@ -556,6 +562,7 @@ public class PumpsLogic : MonoBehaviour
             _timer2PressureMax = _pump1Decrease ? (_pTrubValue2 + _pTrubValue1) / 5 : _pTrubValue2 / 5;
             if (_pump1Decrease)
             {
+                _oldPTrub1 = _pTrubValue1;
                 _timer1PressureMax = (_pTrubValue2 + _pTrubValue1) / 5;
                 _timer1Pressure = 0;
             }
@@ -574,6 +581,7 @@ public class PumpsLogic : MonoBehaviour
             _pump2Decrease = false;
             if (_pump1Decrease)
             {
+                _oldPTrub1 = _pTrubValue1;
                 _timer1Pressure = 0;
                 _timer1PressureMax = _pTrubValue1 / 5;
             }

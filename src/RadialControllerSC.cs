@@ -68,9 +68,10 @@ public class RadialController : MonoBehaviour
         int kf = isIncrease ? 1 : -1;
         while (true)
         {
-            // Dividing by timeScale keeps the turn rate near _multiplyRatio degrees per real
-            // second whatever the game speed. The loop clamps at either limit and ends there.
-            _currentAngle += kf * Time.deltaTime * _multiplyRatio / Time.timeScale;
+            // Unscaled time keeps the turn rate near _multiplyRatio degrees per real second
+            // whatever the game speed, and the angle a number while paused (timeScale 0). The loop
+            // clamps at either limit and ends there.
+            _currentAngle += kf * Time.unscaledDeltaTime * _multiplyRatio;
 
             if (_currentAngle >= _maxAngle)
             {
@@ -123,8 +124,9 @@ public class RadialController : MonoBehaviour
             }
         }
 
-        // Shows the percent of full travel; _angleDifference is only set in Start.
-        if (_text) _text.text = Mathf.RoundToInt(Mathf.Abs(_currentAngle) * 100 / _angleDifference).ToString();
+        // Shows the percent of full travel from _maxAngle, as the value runs from minValue;
+        // _angleDifference is only set in Start.
+        if (_text) _text.text = Mathf.RoundToInt(Mathf.Abs(_currentAngle - _maxAngle) * 100 / _angleDifference).ToString();
         _event?.Invoke(currentValue);
         ValueChanged?.Invoke(_currentAngle, this);
         // This is skipped during Start's initial placement, because the flag is raised after that

@@ -19,7 +19,7 @@ public class RotorMM : MonoBehaviour
 
         if (_isOn)
         {
-            _rotationSpeed.OnValueChanged(speed);
+            _rotationSpeed.OnValueChanged(_speed);
         }
     }
     public void ToggleStateChanged(bool state)

@@ -126,4 +126,42 @@ public class DrillerCirculationTests : DrillerRig
         Assert.Equal("17.46", FluidOut.ValueText);
         Assert.Equal("66.36", PTrub.ValueText);
     }
+
+    [Fact]
+    public void D4_PumpsSwitchedOffAndOnWhileOneRampsDown_PipePressureNeverJumpsUp()
+    {
+        BuildRig();
+        Play();
+        Start.SetConditions();
+        PumpsOn();
+        Assert.True(RunUntil(() => Logic.IsManifoldFull, 60));
+        Pump1.ChangePumpSpeed(10);
+        float last = PipeSensor.CurrentValue;
+        void Falls(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.1f)
+            {
+                Player.Frame(0.1f);
+                Assert.True(PipeSensor.CurrentValue <= last, $"{PipeSensor.CurrentValue} after {last}");
+                last = PipeSensor.CurrentValue;
+            }
+        }
+
+        Toggles2[0].ChangeState(); // pump 2 off: its 66.36 ramps down over 66.36 / 5 s
+        Falls(2);
+        Toggles1[0].ChangeState(); // pump 1 off while pump 2 ramps down
+        Falls(2);
+        Pump1.ChangePumpSpeed(0);
+        Toggles1[0].ChangeState(); // pump 1 on again at 0 strokes, adding no pressure
+        Falls(2);
+        Toggles1[0].ChangeState();
+        Falls(12);
+        Assert.Equal(0, last);
+
+        Toggles2[0].ChangeState(); // pump 2 alone, on and off again: the ramp starts over
+        Player.Frame(0.1f);
+        Toggles2[0].ChangeState();
+        Player.Frame(0.1f);
+        Assert.InRange(PipeSensor.CurrentValue, 65.8f, 65.9f);
+    }
 }

@@ -103,6 +103,16 @@ public class DrillerPreventerTests : DrillerScene
         Assert.InRange(dial.currentValue, 93, 96);
         Player.Run(1f);
         Assert.Equal(100, dial.currentValue);
+        Time.timeScale = 0; // paused: the angle stays a number, turning in real time
+        dial.Rotate(true);
+        Player.Run(0.2f);
+        Assert.InRange(dial.currentValue, 85, 87);
+
+        var percent = Make<Text>();
+        var centred = Make<RadialController>(null, "_controllerTransform", Obj("Centred").transform, "_minAngle", -135f, "_maxAngle", 135f, "maxValue", 100f, "_text", percent);
+        Player.Frame(0.02f);
+        centred.SetValue(50);
+        Assert.Equal("50", percent.text); // share of the travel, not of the angle
     }
 
     [Theory]
