@@ -3,7 +3,7 @@
  * learning-system report is needed, it also uploads each page and adds a report entry with its
  * address. Pages are shown one at a time, rendered through a dedicated camera into a render
  * texture, and read back. The exit buttons are re-enabled after the capture loop when no report is
- * needed, or otherwise when page 2's upload ends, which also sends the report.
+ * needed, or otherwise when every page's upload has ended, which also sends the report.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ public class ScreenDampingList : MonoBehaviour
     [SerializeField] private string _uploadAddress = "https://uploads.example/mimg/";
     private string _pathToSave;
     private string _result;
+    private int _uploadsEnded;
 
     /// <summary>
     /// result seeds the text that upload outcomes are appended to; the chart capture passes its own
@@ -38,6 +39,7 @@ public class ScreenDampingList : MonoBehaviour
         // creates any missing parent folders.
         _pathToSave += @"/Лист глушения";
         _result = result;
+        _uploadsEnded = 0;
 
         if (!Directory.Exists(_pathToSave))
         {
@@ -110,8 +112,8 @@ public class ScreenDampingList : MonoBehaviour
         yield return w;
         if (w.error != null)
         {
-            // A failure is noted in the result text but adds no report entry; the page-2
-            // completion step below still runs.
+            // A failure is noted in the result text but adds no report entry; it still counts
+            // as an ended upload below.
             _result += "Лист глушения" + ". Стр. " + pageNumber + ": " + "Произошла ошибка при отправке..." + Environment.NewLine;
         }
         else
@@ -127,9 +129,9 @@ public class ScreenDampingList : MonoBehaviour
             }
         }
         w.Dispose();
-        // Completion is tied to page 2, so with a report needed the exit buttons unlock and the
-        // report is sent when that page's upload ends, whether it succeeded or not.
-        if (pageNumber == 2)
+        // With a report needed, the exit buttons unlock and the report is sent when every page's
+        // upload has ended, whether each succeeded or not, so all page entries are in it.
+        if (++_uploadsEnded == _pages.Count)
         {
             _buttonExit.interactable = true;
             _buttonExit2.interactable = true;

@@ -51,7 +51,7 @@ public class ReportTests : SceneTest
         ((ReportStorageClass)typeof(ReporterToLMS).GetField("_reportStorage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_lms)).ReportStorageStepsList;
 
     /// <summary>The report screen with its reporters and capture chain, wired as the exam scenes wire them.</summary>
-    private void BuildScene(bool isXapi = false, bool reportNeeded = false, string server = null, bool hardClose = false)
+    private void BuildScene(bool isXapi = false, bool reportNeeded = false, string server = null, bool hardClose = false, int pageCount = 2)
     {
         var camera = Make<Camera>("ScreenCamera");
         var texture = new RenderTexture(64, 32, 24);
@@ -63,7 +63,7 @@ public class ReportTests : SceneTest
         _lms = Make<ReporterToLMS>(null, "_xAPI", server == null ? null : xapi, "_isReportNeeded", reportNeeded);
         var killSheet = Make<Text>("KillSheet").gameObject;
         killSheet.SetActive(false);
-        var pages = Enumerable.Range(1, 2).Select(i => Make<Text>("Page" + i, killSheet).gameObject).ToList();
+        var pages = Enumerable.Range(1, pageCount).Select(i => Make<Text>("Page" + i, killSheet).gameObject).ToList();
         _killSheet = Make<ScreenDampingList>(null, "_screenCamera", camera, "_renderTexture", texture, "_dampingList", killSheet, "_pages", pages,
             "_buttonExit", _exit, "_buttonExit2", _exit2, "_reporterToLms", _lms, "_uploadAddress", server + "/mimg/");
         var charts = new[] { "Throttles", "Level", "Pumps", "Manometers", "Plast", "WeakPlast" }.Select(n => Make<LineChart>(n).gameObject).ToList();
@@ -161,15 +161,18 @@ public class ReportTests : SceneTest
     }
 
     [Fact]
-    public void R1_SupervisorReport_CloseValveRowPassesOnlyAtFullPoints()
+    public void R1_SupervisorReport_KillSheetAndCloseValveRowsPassOnlyAtFullPoints()
     {
         BuildScene();
         _report.GenerateReportSupervisor(70);
 
-        var row = Enumerable.Range(0, _rows.childCount).Select(i => _rows.GetChild(i).GetComponent<ReportStep>())
-            .Single(r => r.SendResultForXAPI().StartsWith("Закрытие коренной гидравлической задвижки."));
-        Assert.EndsWith("Количество баллов: 0/2.", row.SendResultForXAPI());
-        Assert.False(row.IsStepCorrect);
+        foreach (var (title, points) in new[] { ("Расчет листа глушения.", "0/22,5."), ("Закрытие коренной гидравлической задвижки.", "0/2.") })
+        {
+            var row = Enumerable.Range(0, _rows.childCount).Select(i => _rows.GetChild(i).GetComponent<ReportStep>())
+                .Single(r => r.SendResultForXAPI().StartsWith(title));
+            Assert.EndsWith("Количество баллов: " + points, row.SendResultForXAPI());
+            Assert.False(row.IsStepCorrect);
+        }
     }
 
     [Fact]
@@ -223,17 +226,18 @@ public class ReportTests : SceneTest
     public void R3_TakeScreen_SavesCapturesAndUploadsThemWithAddresses()
     {
         string server = Serve();
-        BuildScene(reportNeeded: true, server: server);
+        BuildScene(reportNeeded: true, server: server, pageCount: 3);
         string folder = Path.Combine(Desktop, "R3");
         _charts.TakeScreen(folder);
 
         Assert.True(WaitUntil(() => _exit.interactable && _exit2.interactable));
         Assert.Equal(6, Directory.GetFiles(Path.Combine(folder, "Графики"), "*.png").Length);
-        Assert.Equal(new[] { "1.png", "2.png" }, Directory.GetFiles(Path.Combine(folder, "Лист глушения")).Select(Path.GetFileName).OrderBy(n => n));
+        Assert.Equal(new[] { "1.png", "2.png", "3.png" }, Directory.GetFiles(Path.Combine(folder, "Лист глушения")).Select(Path.GetFileName).OrderBy(n => n));
         var uploads = Directory.GetFiles(Path.Combine(Store, "mimg")).Select(Path.GetFileName).ToList();
-        Assert.Equal(8, uploads.Count);
-        Assert.Equal(8, Records().Count);
+        Assert.Equal(9, uploads.Count);
+        Assert.Equal(9, Records().Count);
         Assert.All(uploads, n => Assert.Single(Records(), r => r.definition_description.EndsWith(" " + server + "/mimg/" + n)));
+        Assert.Equal(9, Statement()["context"]["extensions"]["http://example.invalid/simulator/steps"].Count()); // sent after the last page
     }
 
     [Fact]

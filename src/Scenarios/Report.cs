@@ -143,7 +143,8 @@ namespace Scenarios
             //подготовка к глушению
             AddNewElement("Подготовка к глушению.", string.Empty);
             AddNewElement("Расчет листа глушения.", 
-                String.Format("Количество баллов: {0}/22,5.", _supervisorCheckList.DumpingList));
+                String.Format("Количество баллов: {0}/22,5.", _supervisorCheckList.DumpingList),
+                (Math.Abs(_supervisorCheckList.DumpingList - 22.5f) < 0.1f));
             AddNewElement("Настройка нагнетательной линии насосов.",
                 String.Format("Количество баллов: {0}/1.", _supervisorCheckList.DischargeLineValves),
                 _supervisorCheckList.DischargeLineValves == 1);
