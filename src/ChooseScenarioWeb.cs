@@ -24,15 +24,15 @@ public class ChooseScenarioWeb : MonoBehaviour
     /// <summary>
     /// Static, so the chosen number outlives this instance and scene changes; it starts at -1.
     /// </summary>
-    private static int num = -1;
+    private static int _scenarioNumber = -1;
 
     public void SetNumber(int number)
     {
-        num = number;
+        _scenarioNumber = number;
     }
     public void SetScenario(int number)
     {
-        num = number;
+        _scenarioNumber = number;
         // Negative numbers are stored but change nothing on screen.
         if (number <= -1)
             return;
@@ -43,13 +43,13 @@ public class ChooseScenarioWeb : MonoBehaviour
             {
                 _scenarioButtons[i].SetActive(false);
             }
-            foreach (var i in _educationButtons)
+            foreach (var button in _educationButtons)
             {
-                i.SetActive(true);
+                button.SetActive(true);
             }
-            foreach (var i in _modeButtons)
+            foreach (var button in _modeButtons)
             {
-                i.SetActive(true);
+                button.SetActive(true);
             }
             return;
         }
@@ -65,9 +65,9 @@ public class ChooseScenarioWeb : MonoBehaviour
             _modeButtons[1].SetActive(false);
             _modeButtons[0].GetComponent<Button>().onClick?.Invoke();
 
-            foreach (var i in _educationButtons)
+            foreach (var button in _educationButtons)
             {
-                i.SetActive(false);
+                button.SetActive(false);
             }
             for (int i = 0; i < _scenarioButtons.Count; i++)
             {
@@ -88,9 +88,9 @@ public class ChooseScenarioWeb : MonoBehaviour
             _modeButtons[0].SetActive(false);
             _modeButtons[1].GetComponent<Button>().onClick?.Invoke();
 
-            foreach (var i in _educationButtons)
+            foreach (var button in _educationButtons)
             {
-                i.SetActive(false);
+                button.SetActive(false);
             }
             for (int i = 0; i < _scenarioButtons.Count; i++)
             {

@@ -34,24 +34,24 @@ public class Conditions : MonoBehaviour
     public int Pump2Speed => _pump2Speed.Value;
     public int CloseParameter => _closeParameter.Value;
     public int ThrottleDegree => _throttleDegree.Value;
-    public void SetStartConditions(ConditionsDrillingCheckList сonditionsDrilling)
+    public void SetStartConditions(ConditionsDrillingCheckList conditionsDrilling)
     {
-        _axialLoad.SetValue(сonditionsDrilling._axialLoad);
-        _rotationSpeed.SetValue(сonditionsDrilling._rotationSpeed);
-        _fluidDensity.SetValue(сonditionsDrilling._fluidDensity);
+        _axialLoad.SetValue(conditionsDrilling._axialLoad);
+        _rotationSpeed.SetValue(conditionsDrilling._rotationSpeed);
+        _fluidDensity.SetValue(conditionsDrilling._fluidDensity);
         // Enum fields are cast to int, so the label shows the enum's numeric value rather than its
         // name.
-        _throttle.SetValue((int)сonditionsDrilling._throttle);
-        _pump1Bushing.SetValue((int)сonditionsDrilling._pump1Bushing);
-        _pump2Bushing.SetValue((int)сonditionsDrilling._pump2Bushing);
-        _pump1Speed.SetValue(сonditionsDrilling._pump1Speed);
-        _pump2Speed.SetValue(сonditionsDrilling._pump2Speed);
-        _closeParameter.SetValue((int)сonditionsDrilling._closeParameter);
-        _throttleDegree.SetValue(сonditionsDrilling._throttleDegree);
+        _throttle.SetValue((int)conditionsDrilling._throttle);
+        _pump1Bushing.SetValue((int)conditionsDrilling._pump1Bushing);
+        _pump2Bushing.SetValue((int)conditionsDrilling._pump2Bushing);
+        _pump1Speed.SetValue(conditionsDrilling._pump1Speed);
+        _pump2Speed.SetValue(conditionsDrilling._pump2Speed);
+        _closeParameter.SetValue((int)conditionsDrilling._closeParameter);
+        _throttleDegree.SetValue(conditionsDrilling._throttleDegree);
 
         // The density menu receives the same value, so it starts in agreement with the displayed
         // condition.
-        _fluidDensityMenu.OnValueChanged(сonditionsDrilling._fluidDensity);
+        _fluidDensityMenu.OnValueChanged(conditionsDrilling._fluidDensity);
 
         // Activation comes last, so the panel never appears with stale values.
         gameObject.SetActive(true);

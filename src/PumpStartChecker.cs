@@ -41,8 +41,8 @@ public class PumpStartChecker : MonoBehaviour
 
     public void CheckPumpBeforeStart()
     {
-        bool flag;
-        bool flag2;
+        bool discharge;
+        bool manifold;
 
         if (IsSupervisor)
         {
@@ -165,20 +165,20 @@ public class PumpStartChecker : MonoBehaviour
         // Trainee rules are looser: every discharge and manifold valve must be open. Only the
         // selected throttle line is checked, throttle1 when Throttle is 1 and throttle2 otherwise,
         // and the other line may be in any state.
-        flag = true;
-        flag2 = true;
+        discharge = true;
+        manifold = true;
         foreach (var valve in _valves)
         {
             if (!valve.IsOpen)
             {
-                flag = false;
+                discharge = false;
             }
         }
         foreach (var valve in _valvesManifold)
         {
             if (!valve.IsOpen)
             {
-                flag2 = false;
+                manifold = false;
             }
         }
         if (_conditions.Throttle == 1)
@@ -187,7 +187,7 @@ public class PumpStartChecker : MonoBehaviour
             {
                 if (!valve.IsOpen)
                 {
-                    flag2 = false;
+                    manifold = false;
                 }
             }
         }
@@ -197,12 +197,12 @@ public class PumpStartChecker : MonoBehaviour
             {
                 if (!valve.IsOpen)
                 {
-                    flag2 = false;
+                    manifold = false;
                 }
             }
         }
 
-        if (flag)
+        if (discharge)
         {
             // The discharge score goes to the field for this pump: _pumpIndex 1 writes
             // DischargeLine1, any other value writes DischargeLine2.
@@ -217,7 +217,7 @@ public class PumpStartChecker : MonoBehaviour
                     _checkList.DischargeLine2 = 1;
                 }
             }
-            if (!flag2)
+            if (!manifold)
             {
                 _checkList.ManifoldLine = 0;
                 _unsuccessfulEvent?.Invoke();
@@ -234,7 +234,7 @@ public class PumpStartChecker : MonoBehaviour
         {
             // Discharge wrong: this pump's score becomes -1, and the manifold score is zeroed only
             // if that line is wrong too.
-            if (!flag2)
+            if (!manifold)
             {
                 _checkList.ManifoldLine = 0;
             }

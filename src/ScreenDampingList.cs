@@ -54,9 +54,9 @@ public class ScreenDampingList : MonoBehaviour
     IEnumerator TakeScreenCoroutine()
     {
         int pageNumber = 1;
-        foreach (var i in _pages)
+        foreach (var page in _pages)
         {
-            i.SetActive(true);
+            page.SetActive(true);
             // WaitForSeconds counts scaled time, so multiplying by timeScale gives about 1.25 real
             // seconds at any nonzero scale for the page to lay out. Waiting for end of frame then
             // lets UI drawing finish before rendering.
@@ -72,25 +72,24 @@ public class ScreenDampingList : MonoBehaviour
             tex.Apply();
             RenderTexture.active = currentActiveRT;
 
-            string path = "";
             // Local files are named by page number (1.png, 2.png and so on) and overwrite earlier
             // captures.
-            path = _pathToSave + @"/" + pageNumber + ".png";
+            string path = _pathToSave + @"/" + pageNumber + ".png";
             File.WriteAllBytes(path, tex.EncodeToPNG());
 
             if(_reporterToLms.IsReportNeeded)
             {
                 // Upload names add a random number from 11111 to 99998 (the int Range upper bound
                 // is exclusive) and a timestamp, which keep names from different runs apart.
-                string tmp = "_" + UnityEngine.Random.Range(11111, 99999).ToString() + "_";
-                path = "DL_" + pageNumber + tmp + (DateTime.Now).ToString("yyyyMMdd_HHmmss") + ".png";
+                string randomPart = "_" + UnityEngine.Random.Range(11111, 99999).ToString() + "_";
+                path = "DL_" + pageNumber + randomPart + (DateTime.Now).ToString("yyyyMMdd_HHmmss") + ".png";
 
                 // Uploads run as separate coroutines, so the loop moves on to the next page
                 // without waiting.
                 StartCoroutine(ToServer(path, tex.EncodeToPNG(), pageNumber));
             }
 
-            i.SetActive(false);
+            page.SetActive(false);
             pageNumber++;
         }
 
@@ -103,14 +102,12 @@ public class ScreenDampingList : MonoBehaviour
 
     private IEnumerator ToServer(string fileName, byte[] data, int pageNumber)
     {
-        string filename1 = fileName;
-        byte[] myData = data;
         WWWForm form = new WWWForm();
-        form.AddBinaryData("myimage", myData, filename1, "application/octet-stream");
-        form.AddField("name", filename1);
-        WWW w = new WWW(_uploadAddress, form);
-        yield return w;
-        if (w.error != null)
+        form.AddBinaryData("myimage", data, fileName, "application/octet-stream");
+        form.AddField("name", fileName);
+        WWW request = new WWW(_uploadAddress, form);
+        yield return request;
+        if (request.error != null)
         {
             // A failure is noted in the result text but adds no report entry; it still counts
             // as an ended upload below.
@@ -118,17 +115,16 @@ public class ScreenDampingList : MonoBehaviour
         }
         else
         {
-            string AddressImg = _uploadAddress + filename1;
+            string AddressImg = _uploadAddress + fileName;
             _result += "Лист глушения" + ". Стр. " + pageNumber + ": " + AddressImg + Environment.NewLine;
             if (_reporterToLms.IsReportNeeded)
             {
-                var dt = System.DateTime.Now;
-                var dts = dt.ToString(@"yyyy-MM-dd\ HH:mm:ss\ ");
-                var itm = new ReportStorageStepClass() { guid_id = Guid.NewGuid().ToString(), definition_description = "Лист глушения" + ". Стр. " + pageNumber + ": " + AddressImg, datatime_real = dts, datatime_simulation = dts, type = "CheckList screenshot", completed = 1, passed = 1, categoty = "" };
-                _reporterToLms.AddDataToReport(itm);
+                var timeStamp = System.DateTime.Now.ToString(@"yyyy-MM-dd\ HH:mm:ss\ ");
+                var reportStep = new ReportStorageStepClass() { guid_id = Guid.NewGuid().ToString(), definition_description = "Лист глушения" + ". Стр. " + pageNumber + ": " + AddressImg, datatime_real = timeStamp, datatime_simulation = timeStamp, type = "CheckList screenshot", completed = 1, passed = 1, categoty = "" };
+                _reporterToLms.AddDataToReport(reportStep);
             }
         }
-        w.Dispose();
+        request.Dispose();
         // With a report needed, the exit buttons unlock and the report is sent when every page's
         // upload has ended, whether each succeeded or not, so all page entries are in it.
         if (++_uploadsEnded == _pages.Count)

@@ -55,9 +55,9 @@ public class TestScreen : MonoBehaviour
         // Header line that upload outcomes are appended after.
         _result += System.Environment.NewLine + "Графики:" + System.Environment.NewLine;
 
-        foreach (var i in _charts)
+        foreach (var chart in _charts)
         {
-            i.SetActive(true);
+            chart.SetActive(true);
             // About 1.25 real seconds at any nonzero time scale, since WaitForSeconds counts
             // scaled time, then end of frame so the chart is fully drawn before rendering.
             yield return new WaitForSeconds(1.25f * Time.timeScale);
@@ -70,53 +70,52 @@ public class TestScreen : MonoBehaviour
             tex.Apply();
             RenderTexture.active = currentActiveRT;
 
-            string path = "";
             // The local file name comes from the chart object's name, so charts with the same name
             // overwrite each other's file.
-            path = _pathToSave + "/" + i.name + ".png";
+            string path = _pathToSave + "/" + chart.name + ".png";
             File.WriteAllBytes(path, tex.EncodeToPNG());
 
             if (_reporterToLms.IsReportNeeded)
             {
-                string tmp = "_" + UnityEngine.Random.Range(11111, 99999).ToString() + "_";
-                path = "GRPH_" + i.name + tmp + (DateTime.Now).ToString("yyyyMMdd_HHmmss") + ".png";
+                string randomPart = "_" + UnityEngine.Random.Range(11111, 99999).ToString() + "_";
+                path = "GRPH_" + chart.name + randomPart + (DateTime.Now).ToString("yyyyMMdd_HHmmss") + ".png";
                 // The label is chosen by position in the list: indices 0 to 5 map in order to
                 // fixed chart titles, and any other index gets an empty label.
-                int k = _charts.IndexOf(i);
-                string name = "";
+                int chartIndex = _charts.IndexOf(chart);
+                string chartTitle = "";
                 bool isLast = false;
-                if (k == 0)
+                if (chartIndex == 0)
                 {
-                    name = "График степеней открытия дросселей: ";
+                    chartTitle = "График степеней открытия дросселей: ";
                 }
-                else if (k == 1)
+                else if (chartIndex == 1)
                 {
-                    name = "График уровня бурового раствора в приемной ёмкости: ";
+                    chartTitle = "График уровня бурового раствора в приемной ёмкости: ";
                 }
-                else if (k == 2)
+                else if (chartIndex == 2)
                 {
-                    name = "График скоростей насосов: ";
+                    chartTitle = "График скоростей насосов: ";
                 }
-                else if (k == 3)
+                else if (chartIndex == 3)
                 {
-                    name = "График давления в трубах и КП: ";
+                    chartTitle = "График давления в трубах и КП: ";
                 }
-                else if (k == 4)
+                else if (chartIndex == 4)
                 {
-                    name = "График пластового и забойного давления: ";
+                    chartTitle = "График пластового и забойного давления: ";
                 }
-                else if (k == 5)
+                else if (chartIndex == 5)
                 {
-                    name = "График давления гидрорзрыва и давления на слабый пласт: ";
+                    chartTitle = "График давления гидрорзрыва и давления на слабый пласт: ";
                     // Only index 5 marks the end of the chain that triggers the kill-sheet
                     // capture.
                     isLast = true;
                 }
 
-                StartCoroutine(ToServer(path, tex.EncodeToPNG(), name, isLast)); 
+                StartCoroutine(ToServer(path, tex.EncodeToPNG(), chartTitle, isLast)); 
             }
 
-            i.SetActive(false);
+            chart.SetActive(false);
         }
         if (!_reporterToLms.IsReportNeeded)
         {
@@ -126,14 +125,12 @@ public class TestScreen : MonoBehaviour
 
     private IEnumerator ToServer(string fileName, byte[] data, string nameOfGraph, bool isLast)
     {
-        string filename1 = fileName;
-        byte[] myData = data;
         WWWForm form = new WWWForm();
-        form.AddBinaryData("myimage", myData, filename1, "application/octet-stream");
-        form.AddField("name", filename1);
-        WWW w = new WWW(_uploadAddress, form);
-        yield return w;
-        if (w.error != null)
+        form.AddBinaryData("myimage", data, fileName, "application/octet-stream");
+        form.AddField("name", fileName);
+        WWW request = new WWW(_uploadAddress, form);
+        yield return request;
+        if (request.error != null)
         {
             // On failure, the label and an error note are appended and no report entry is made;
             // the hand-off below still runs.
@@ -141,17 +138,16 @@ public class TestScreen : MonoBehaviour
         }
         else
         {
-            string AddressImg = _uploadAddress + filename1;
+            string AddressImg = _uploadAddress + fileName;
             _result += nameOfGraph + AddressImg + Environment.NewLine;
             if (_reporterToLms.IsReportNeeded)
             {
-                var dt = System.DateTime.Now;
-                var dts = dt.ToString(@"yyyy-MM-dd\ HH:mm:ss\ ");
-                var itm = new ReportStorageStepClass() { guid_id = Guid.NewGuid().ToString(), definition_description = nameOfGraph + " " + AddressImg, datatime_real = dts, datatime_simulation = dts, type = "Graph", completed = 1, passed = 1, categoty = "" };
-                _reporterToLms.AddDataToReport(itm);
+                var timeStamp = System.DateTime.Now.ToString(@"yyyy-MM-dd\ HH:mm:ss\ ");
+                var reportStep = new ReportStorageStepClass() { guid_id = Guid.NewGuid().ToString(), definition_description = nameOfGraph + " " + AddressImg, datatime_real = timeStamp, datatime_simulation = timeStamp, type = "Graph", completed = 1, passed = 1, categoty = "" };
+                _reporterToLms.AddDataToReport(reportStep);
             }
         }
-        w.Dispose();
+        request.Dispose();
         if (isLast)
         {
             // Passes the accumulated text on, so the kill-sheet uploads append to the same result.

@@ -68,12 +68,12 @@ public class xAPI : MonoBehaviour
             { "Content-Type", "application/json" },
             { "X-Experience-API-Version", "1.0.3" }
         };
-        WWW w = new WWW(_endpoint, Encoding.UTF8.GetBytes(json), headers);
-        yield return w;
-        if (w.error != null)
+        WWW request = new WWW(_endpoint, Encoding.UTF8.GetBytes(json), headers);
+        yield return request;
+        if (request.error != null)
         {
-            Debug.LogError("LRS: " + w.error + " " + w.text);
+            Debug.LogError("LRS: " + request.error + " " + request.text);
         }
-        w.Dispose();
+        request.Dispose();
     }
 }
