@@ -15,12 +15,8 @@ public class ManometerPressuresChart : MonoBehaviour
     [SerializeField] private PressureSensorAnalog _pipePressure;
     [SerializeField] private PressureSensorAnalog _annularPressure;
 
-    /// <summary>
-    /// These series hold the pipe pressure (first) and the annular pressure (second), not throttle
-    /// data.
-    /// </summary>
-    private Serie _serieThrottle1;
-    private Serie _serieThrottle2;
+    private Serie _seriePipePressure;
+    private Serie _serieAnnularPressure;
     private XAxis _xAxis;
 
     public void SaveAsImage(string path)
@@ -30,8 +26,8 @@ public class ManometerPressuresChart : MonoBehaviour
 
     public void Init()
     {
-        _serieThrottle1 = _lineChart.series[0];
-        _serieThrottle2 = _lineChart.series[1];
+        _seriePipePressure = _lineChart.series[0];
+        _serieAnnularPressure = _lineChart.series[1];
         _xAxis = _lineChart.GetChartComponent<XAxis>(0);
         AddPoint(0);
     }
@@ -42,36 +38,36 @@ public class ManometerPressuresChart : MonoBehaviour
         if (numberOfStep < 2)
         {
             // FloorToInt rounds down: 12.9 is stored as 12, and -0.5 as -1.
-            _serieThrottle1.AddXYData(numberOfStep, Mathf.FloorToInt(_pipePressure.CurrentValue));
-            _serieThrottle2.AddXYData(numberOfStep, Mathf.FloorToInt(_annularPressure.CurrentValue));
+            _seriePipePressure.AddXYData(numberOfStep, Mathf.FloorToInt(_pipePressure.CurrentValue));
+            _serieAnnularPressure.AddXYData(numberOfStep, Mathf.FloorToInt(_annularPressure.CurrentValue));
             return;
         }
-        if (Mathf.RoundToInt((float)_serieThrottle1.data[_serieThrottle1.dataCount - 1].data[1]) != Mathf.FloorToInt(_pipePressure.CurrentValue)) //если давление не равно предыдущему
+        if (Mathf.RoundToInt((float)_seriePipePressure.data[_seriePipePressure.dataCount - 1].data[1]) != Mathf.FloorToInt(_pipePressure.CurrentValue)) //если давление не равно предыдущему
         {
-            _serieThrottle1.AddXYData(numberOfStep, Mathf.FloorToInt(_pipePressure.CurrentValue));
+            _seriePipePressure.AddXYData(numberOfStep, Mathf.FloorToInt(_pipePressure.CurrentValue));
         }
-        else if (Mathf.RoundToInt((float)_serieThrottle1.data[_serieThrottle1.dataCount - 2].data[1]) != Mathf.FloorToInt(_pipePressure.CurrentValue)) //если давление не равно давлению двух точек назад
+        else if (Mathf.RoundToInt((float)_seriePipePressure.data[_seriePipePressure.dataCount - 2].data[1]) != Mathf.FloorToInt(_pipePressure.CurrentValue)) //если давление не равно давлению двух точек назад
         {
-            _serieThrottle1.AddXYData(numberOfStep, Mathf.FloorToInt(_pipePressure.CurrentValue));
+            _seriePipePressure.AddXYData(numberOfStep, Mathf.FloorToInt(_pipePressure.CurrentValue));
         }
         else //если вдруг давление равно последним двум точкам
         {
             // Example: 12 is stored at steps 5 and 6; a reading of 12.7 at step 7 floors to 12 and
             // matches both, so the point at x=6 moves to x=7.
-            _serieThrottle1.data[_serieThrottle1.dataCount - 1].data[0] = numberOfStep;
+            _seriePipePressure.data[_seriePipePressure.dataCount - 1].data[0] = numberOfStep;
         }
         //-------------------------
-        if (Mathf.RoundToInt((float)_serieThrottle2.data[_serieThrottle2.dataCount - 1].data[1]) != Mathf.FloorToInt(_annularPressure.CurrentValue)) //если давление не равно предыдущему
+        if (Mathf.RoundToInt((float)_serieAnnularPressure.data[_serieAnnularPressure.dataCount - 1].data[1]) != Mathf.FloorToInt(_annularPressure.CurrentValue)) //если давление не равно предыдущему
         {
-            _serieThrottle2.AddXYData(numberOfStep, Mathf.FloorToInt(_annularPressure.CurrentValue));
+            _serieAnnularPressure.AddXYData(numberOfStep, Mathf.FloorToInt(_annularPressure.CurrentValue));
         }
-        else if (Mathf.RoundToInt((float)_serieThrottle2.data[_serieThrottle2.dataCount - 2].data[1]) != Mathf.FloorToInt(_annularPressure.CurrentValue)) //если давление не равно давлению двух точек назад
+        else if (Mathf.RoundToInt((float)_serieAnnularPressure.data[_serieAnnularPressure.dataCount - 2].data[1]) != Mathf.FloorToInt(_annularPressure.CurrentValue)) //если давление не равно давлению двух точек назад
         {
-            _serieThrottle2.AddXYData(numberOfStep, Mathf.FloorToInt(_annularPressure.CurrentValue));
+            _serieAnnularPressure.AddXYData(numberOfStep, Mathf.FloorToInt(_annularPressure.CurrentValue));
         }
         else //если вдруг давление равно последним двум точкам
         {
-            _serieThrottle2.data[_serieThrottle2.dataCount - 1].data[0] = numberOfStep;
+            _serieAnnularPressure.data[_serieAnnularPressure.dataCount - 1].data[0] = numberOfStep;
         }
 
         // Unlike the other charts, this one floors: step 39 gives an interval of 1, step 40 gives

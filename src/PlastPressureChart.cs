@@ -13,8 +13,8 @@ public class PlastPressureChart : MonoBehaviour
     [SerializeField] private LineChart _lineChart;
     [SerializeField] private PumpsLogicSupervisor _pumpsLogic;
 
-    private Serie _serie1;
-    private Serie _serie2;
+    private Serie _seriePlastPressure;
+    private Serie _serieDownHolePressure;
     private XAxis _xAxis;
     /// <summary>
     /// The number of hundred-step blocks already sampled for the first series; it starts at 0 and
@@ -29,8 +29,8 @@ public class PlastPressureChart : MonoBehaviour
 
     public void Init()
     {
-        _serie1 = _lineChart.series[0];
-        _serie2 = _lineChart.series[1];
+        _seriePlastPressure = _lineChart.series[0];
+        _serieDownHolePressure = _lineChart.series[1];
         _xAxis = _lineChart.GetChartComponent<XAxis>(0);
         AddPoint(0);
     }
@@ -41,35 +41,35 @@ public class PlastPressureChart : MonoBehaviour
         // need.
         if (numberOfStep < 2)
         {
-            _serie1.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.PlastPressure));
-            _serie2.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.DownHolePressure));
+            _seriePlastPressure.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.PlastPressure));
+            _serieDownHolePressure.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.DownHolePressure));
             return;
         }
 
         //если давление на забое не равно предыдущему
-        if (Mathf.RoundToInt((float)_serie2.data[_serie2.dataCount - 1].data[1]) != Mathf.RoundToInt(_pumpsLogic.DownHolePressure))
+        if (Mathf.RoundToInt((float)_serieDownHolePressure.data[_serieDownHolePressure.dataCount - 1].data[1]) != Mathf.RoundToInt(_pumpsLogic.DownHolePressure))
         {
-            _serie2.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.DownHolePressure));
+            _serieDownHolePressure.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.DownHolePressure));
         }
         //если давление на забое не равно давлению двух точек назад
-        else if (Mathf.RoundToInt((float)_serie2.data[_serie2.dataCount - 2].data[1]) != Mathf.RoundToInt(_pumpsLogic.DownHolePressure))
+        else if (Mathf.RoundToInt((float)_serieDownHolePressure.data[_serieDownHolePressure.dataCount - 2].data[1]) != Mathf.RoundToInt(_pumpsLogic.DownHolePressure))
         {
-            _serie2.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.DownHolePressure));
+            _serieDownHolePressure.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.DownHolePressure));
         }
         //если вдруг давление на забое равно последним двум точкам
         else
         {
-            _serie2.data[_serie2.dataCount - 1].data[0] = numberOfStep;
+            _serieDownHolePressure.data[_serieDownHolePressure.dataCount - 1].data[0] = numberOfStep;
         }
 
         //-------------------------------
         if (numberOfStep / 100 > _countSteps)
         {
-            _serie1.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.PlastPressure));
+            _seriePlastPressure.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.PlastPressure));
             _countSteps++;
         }
         else
-            _serie1.data[_serie1.dataCount - 1].data[0] = numberOfStep;
+            _seriePlastPressure.data[_seriePlastPressure.dataCount - 1].data[0] = numberOfStep;
 
         _xAxis.interval = Mathf.RoundToInt(numberOfStep / 20.0f);
     }

@@ -15,8 +15,8 @@ public class PumpsChart : MonoBehaviour
     [SerializeField] private PumpMM _pump1;
     [SerializeField] private PumpMM _pump2;
 
-    private Serie _serieThrottle1;
-    private Serie _serieThrottle2;
+    private Serie _seriePump1;
+    private Serie _seriePump2;
     private XAxis _xAxis;
 
     public void SaveAsImage(string path)
@@ -26,8 +26,8 @@ public class PumpsChart : MonoBehaviour
 
     public void Init()
     {
-        _serieThrottle1 = _lineChart.series[0];
-        _serieThrottle2 = _lineChart.series[1];
+        _seriePump1 = _lineChart.series[0];
+        _seriePump2 = _lineChart.series[1];
         _xAxis = _lineChart.GetChartComponent<XAxis>(0);
         AddPoint(0);
     }
@@ -36,46 +36,44 @@ public class PumpsChart : MonoBehaviour
     {
         if (numberOfStep < 2)
         {
-            // The first two points store the speeds as read, without the rounding applied to later
-            // points.
-            _serieThrottle1.AddXYData(numberOfStep, _pump1.Speed);
-            _serieThrottle2.AddXYData(numberOfStep, _pump2.Speed);
+            _seriePump1.AddXYData(numberOfStep, _pump1.Speed);
+            _seriePump2.AddXYData(numberOfStep, _pump2.Speed);
             return;
         }
 
         //если скорость насоса не равна предыдущей
-        if (Mathf.RoundToInt((float)_serieThrottle1.data[_serieThrottle1.dataCount - 1].data[1]) != _pump1.Speed)
+        if (Mathf.RoundToInt((float)_seriePump1.data[_seriePump1.dataCount - 1].data[1]) != _pump1.Speed)
         {
-            _serieThrottle1.AddXYData(numberOfStep, Mathf.RoundToInt(_pump1.Speed));
+            _seriePump1.AddXYData(numberOfStep, _pump1.Speed);
         }
         //если скорость насоса не равна скорости двух точек назад
-        else if (Mathf.RoundToInt((float)_serieThrottle1.data[_serieThrottle1.dataCount - 2].data[1]) != Mathf.RoundToInt(_pump1.Speed))
+        else if (Mathf.RoundToInt((float)_seriePump1.data[_seriePump1.dataCount - 2].data[1]) != _pump1.Speed)
         {
-            _serieThrottle1.AddXYData(numberOfStep, Mathf.RoundToInt(_pump1.Speed));
+            _seriePump1.AddXYData(numberOfStep, _pump1.Speed);
         }
         //если вдруг скорость равна последним двум точкам
         else
         {
             // Example: 40 is stored at steps 10 and 11; a speed of 40 at step 12 matches both, so
             // the point at x=11 moves to x=12.
-            _serieThrottle1.data[_serieThrottle1.dataCount - 1].data[0] = numberOfStep;
+            _seriePump1.data[_seriePump1.dataCount - 1].data[0] = numberOfStep;
         }
 
 
         // The second pump's series follows the same rule independently of the first.
-        if (Mathf.RoundToInt((float)_serieThrottle2.data[_serieThrottle2.dataCount - 1].data[1]) != Mathf.RoundToInt(_pump2.Speed))
+        if (Mathf.RoundToInt((float)_seriePump2.data[_seriePump2.dataCount - 1].data[1]) != _pump2.Speed)
         {
-            _serieThrottle2.AddXYData(numberOfStep, Mathf.RoundToInt(_pump2.Speed));
+            _seriePump2.AddXYData(numberOfStep, _pump2.Speed);
         }
         //если скорость насоса не равна скорости двух точек назад
-        else if (Mathf.RoundToInt((float)_serieThrottle2.data[_serieThrottle2.dataCount - 2].data[1]) != Mathf.RoundToInt(_pump2.Speed))
+        else if (Mathf.RoundToInt((float)_seriePump2.data[_seriePump2.dataCount - 2].data[1]) != _pump2.Speed)
         {
-            _serieThrottle2.AddXYData(numberOfStep, Mathf.RoundToInt(_pump2.Speed));
+            _seriePump2.AddXYData(numberOfStep, _pump2.Speed);
         }
         //если вдруг скорость равна последним двум точкам
         else
         {
-            _serieThrottle2.data[_serieThrottle2.dataCount - 1].data[0] = Mathf.RoundToInt(numberOfStep);
+            _seriePump2.data[_seriePump2.dataCount - 1].data[0] = numberOfStep;
         }
 
         // Example: step 100 gives an interval of 5, while early steps such as 5 give 0.

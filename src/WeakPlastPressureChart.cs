@@ -12,8 +12,8 @@ public class WeakPlastPressureChart : MonoBehaviour
 {
     [SerializeField] private LineChart _lineChart;
     [SerializeField] private PumpsLogicSupervisor _pumpsLogic;
-    private Serie _serie1;
-    private Serie _serie2;
+    private Serie _serieHydroFracturing;
+    private Serie _serieWeakPlast;
     private XAxis _xAxis;
 
     private int _countSteps = 0;
@@ -25,8 +25,8 @@ public class WeakPlastPressureChart : MonoBehaviour
 
     public void Init()
     {
-        _serie1 = _lineChart.series[0];
-        _serie2 = _lineChart.series[1];
+        _serieHydroFracturing = _lineChart.series[0];
+        _serieWeakPlast = _lineChart.series[1];
         _xAxis = _lineChart.GetChartComponent<XAxis>();
 
         AddPoint(0);
@@ -36,27 +36,27 @@ public class WeakPlastPressureChart : MonoBehaviour
     {
         if (numberOfStep < 2)
         {
-            _serie1.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.HydroFracturingPressure));
-            _serie2.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure));
+            _serieHydroFracturing.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.HydroFracturingPressure));
+            _serieWeakPlast.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure));
         }
         else
         {
             {
                 // Same compression as for the dials: a value that differs from either of the last
                 // two points adds a point; otherwise the last point moves to this step.
-                if (Mathf.RoundToInt((float)_serie2.data[_serie2.dataCount - 1].data[1]) != Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure))
+                if (Mathf.RoundToInt((float)_serieWeakPlast.data[_serieWeakPlast.dataCount - 1].data[1]) != Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure))
                 {
-                    _serie2.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure));
+                    _serieWeakPlast.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure));
                 }
                 else
                 {
-                    if (Mathf.RoundToInt((float)_serie2.data[_serie2.dataCount - 2].data[1]) != Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure))
+                    if (Mathf.RoundToInt((float)_serieWeakPlast.data[_serieWeakPlast.dataCount - 2].data[1]) != Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure))
                     {
-                        _serie2.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure));
+                        _serieWeakPlast.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.WeakPlastPressure));
                     }
                     else
                     {
-                        _serie2.data[_serie2.dataCount - 1].data[0] = numberOfStep;
+                        _serieWeakPlast.data[_serieWeakPlast.dataCount - 1].data[0] = numberOfStep;
                     }
                 }
             }
@@ -66,12 +66,12 @@ public class WeakPlastPressureChart : MonoBehaviour
                 // to 199 move that point again.
                 if (numberOfStep / 100 > _countSteps)
                 {
-                    _serie1.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.HydroFracturingPressure));
+                    _serieHydroFracturing.AddXYData(numberOfStep, Mathf.RoundToInt(_pumpsLogic.HydroFracturingPressure));
                     _countSteps++;
                 }
                 else
                 {
-                    _serie1.data[_serie1.dataCount - 1].data[0] = numberOfStep;
+                    _serieHydroFracturing.data[_serieHydroFracturing.dataCount - 1].data[0] = numberOfStep;
                 }
             }
         }
