@@ -111,7 +111,7 @@ public class PumpsLogicSupervisor : MonoBehaviour
     /// with the valve states.
     /// </summary>
     public void CalcThrottle() {
-        var t = CurrentThrottle;
+        _ = CurrentThrottle;
     }
 
     /// <summary>
@@ -532,9 +532,9 @@ public class PumpsLogicSupervisor : MonoBehaviour
     public void SealWell() {
         // Buttons are only ever enabled here; with _valve2 open, the loop leaves their state
         // unchanged.
-        foreach (Button b in _throttleValvesButtons) {
+        foreach (Button button in _throttleValvesButtons) {
             if (!_valve2.IsOpen) {
-                b.interactable = true;
+                button.interactable = true;
             }
         }
 
@@ -790,9 +790,9 @@ public class PumpsLogicSupervisor : MonoBehaviour
         float stepsToSkvazhina = (V_KPLitres * (_pump1.Speed + _pump2.Speed)) / (QTotal * 60f);
 
         if (countOfSteps >= stepsToSkvazhina) {
-            _liquidLevelB = (float)(2.5f * _liquidVolume);
+            _liquidLevelB = 2.5f * _liquidVolume;
         } else {
-            _liquidLevelB = (float)(2.5f * _liquidVolume * (countOfSteps / stepsToSkvazhina));
+            _liquidLevelB = 2.5f * _liquidVolume * (countOfSteps / stepsToSkvazhina);
         }
     }
 
@@ -821,10 +821,10 @@ public class PumpsLogicSupervisor : MonoBehaviour
             _liquidLevelC = 0f;
         } else {
             if (_isGasWashed) {
-                _liquidLevelC = (float)(-3.5f * _liquidVolume);
+                _liquidLevelC = -3.5f * _liquidVolume;
                 _endGasOutputTrigger.On();
             } else {
-                _liquidLevelC = (float)(-1 * (countOfSteps - stepsToSkvazhina) * 0.001f / ((_pump1.Speed + _pump2.Speed) / (QTotal * 60f)));
+                _liquidLevelC = -1 * (countOfSteps - stepsToSkvazhina) * 0.001f / ((_pump1.Speed + _pump2.Speed) / (QTotal * 60f));
                 _startGasOutputTrigger.On();
             }
         }
@@ -843,7 +843,7 @@ public class PumpsLogicSupervisor : MonoBehaviour
             return;
         }
 
-        if (ThrottleOpeningPercentage > 5f) {
+        if (IsThrottleOpen) {
             _liquidLevelD = 0f;
             return;
         }
@@ -854,10 +854,10 @@ public class PumpsLogicSupervisor : MonoBehaviour
 
         float QTotal = _pump1.CurrentBushing.QBushing * _pump1.Speed + _pump2.CurrentBushing.QBushing * _pump2.Speed;
         int stepsChangedLiquid = Mathf.FloorToInt(_countStepsToCloseWellPump1) + Mathf.FloorToInt(_countStepsToCloseWellPump2);
-        _liquidLevelD = (float)((stepsChangedLiquid * (QTotal * 60f)) / (1000 * (_pump1.Speed + _pump2.Speed)));
+        _liquidLevelD = (stepsChangedLiquid * (QTotal * 60f)) / (1000 * (_pump1.Speed + _pump2.Speed));
 
         if (_liquidLevelD > _liquidVolume + _liquidLevelB) {
-            if (ThrottleOpeningPercentage <= 5f) {
+            if (!IsThrottleOpen) {
                 _liquidLevelD = _liquidVolume + _liquidLevelB;
             }
         }
@@ -886,7 +886,7 @@ public class PumpsLogicSupervisor : MonoBehaviour
 
         int stepsChangedLiquid = Mathf.FloorToInt(_countStepsAfterChangeDensityPump1) + Mathf.FloorToInt(_countStepsAfterChangeDensityPump2);
         float QTotal = _pump1.CurrentBushing.QBushing * _pump1.Speed + _pump2.CurrentBushing.QBushing * _pump2.Speed;
-        _liquidLevelE = (float)(stepsChangedLiquid * (QTotal * 60f) / (1000 * (_pump1.Speed + _pump2.Speed)));
+        _liquidLevelE = stepsChangedLiquid * (QTotal * 60f) / (1000 * (_pump1.Speed + _pump2.Speed));
 
     }
 
@@ -1302,12 +1302,12 @@ public class PumpsLogicSupervisor : MonoBehaviour
 
         if (_pump1.Speed > 0 || _pump2.Speed > 0) {
             float QTotal = _pump1.CurrentBushing.QBushing * _pump1.Speed + _pump2.CurrentBushing.QBushing * _pump2.Speed;
-            float stepsToSkvazhina = (_pump1.Speed + _pump2.Speed) / (QTotal * 60f);
+            float stepsPerLitre = (_pump1.Speed + _pump2.Speed) / (QTotal * 60f);
 
-            if (countOfSteps < V_KPLitres * stepsToSkvazhina) {
-                _hydrostatPressureZatrub = _oldLiquidDensity * 0.1f * (_wellDepth - _liquidVolume * 1000f / 27f) - (25f * _liquidVolume * 1000f * countOfSteps * _oldLiquidDensity * 0.1f) / (V_KPLitres * stepsToSkvazhina * 270f);
-            } else if (countOfSteps < (3500f * _liquidVolume + V_KPLitres) * stepsToSkvazhina) {
-                _hydrostatPressureZatrub = _oldLiquidDensity * 0.1f * (_wellDepth - 3.5f * _liquidVolume * 1000f / 27f) + (_oldLiquidDensity * 0.1f * (3500f * _liquidVolume / 27f) * (countOfSteps - V_KPLitres * stepsToSkvazhina)) / (3500f * _liquidVolume * stepsToSkvazhina);
+            if (countOfSteps < V_KPLitres * stepsPerLitre) {
+                _hydrostatPressureZatrub = _oldLiquidDensity * 0.1f * (_wellDepth - _liquidVolume * 1000f / 27f) - (25f * _liquidVolume * 1000f * countOfSteps * _oldLiquidDensity * 0.1f) / (V_KPLitres * stepsPerLitre * 270f);
+            } else if (countOfSteps < (3500f * _liquidVolume + V_KPLitres) * stepsPerLitre) {
+                _hydrostatPressureZatrub = _oldLiquidDensity * 0.1f * (_wellDepth - 3.5f * _liquidVolume * 1000f / 27f) + (_oldLiquidDensity * 0.1f * (3500f * _liquidVolume / 27f) * (countOfSteps - V_KPLitres * stepsPerLitre)) / (3500f * _liquidVolume * stepsPerLitre);
             } else {
                 _hydrostatPressureZatrub = _oldLiquidDensity * 0.1f * _wellDepth;
             }
@@ -1345,20 +1345,20 @@ public class PumpsLogicSupervisor : MonoBehaviour
         }
 
         float QTotal = _pump1.Speed * _pump1.CurrentBushing.QBushing + _pump2.Speed * _pump2.CurrentBushing.QBushing;
-        float stepsToFirstPack = (_pump1.Speed + _pump2.Speed) / (60f * QTotal);
-        float steps = countOfSteps - (V_Pov + V_BK) * stepsToFirstPack;
+        float stepsPerLitre = (_pump1.Speed + _pump2.Speed) / (60f * QTotal);
+        float steps = countOfSteps - (V_Pov + V_BK) * stepsPerLitre;
 
         if (steps <= 0f) {
             _zatrubPressureG = 0f;
             H_ytkp = 0f;
-        } else if (steps > V_KPLitres * stepsToFirstPack) {
+        } else if (steps > V_KPLitres * stepsPerLitre) {
             _zatrubPressureG = -(_newLiquidDensity - _oldLiquidDensity) * 0.1f * _wellDepth;
             H_ytkp = _wellDepth;
 
             _isNewFullLiquid = true;
             _kpFullTrigger.On();
         } else {
-            H_ytkp = _wellDepth * steps / (V_KPLitres * stepsToFirstPack);
+            H_ytkp = _wellDepth * steps / (V_KPLitres * stepsPerLitre);
             _zatrubPressureG = -(_newLiquidDensity - _oldLiquidDensity) * 0.1f * H_ytkp;
             _zatrubH.text = $"H={H_ytkp}";
         }
@@ -1453,13 +1453,13 @@ public class PumpsLogicSupervisor : MonoBehaviour
     /// that map to 20 or more are skipped. Under 20 strokes the interval is one stroke.
     /// </summary>
     public void CalculatePlastControlPoints() {
-        int pointStepIndex = Math.Max(1, Mathf.FloorToInt((Mathf.FloorToInt(_countTotalStepsPump1) + Mathf.FloorToInt(_countTotalStepsPump2)) / 20f));
+        int stepsPerControlPoint = Math.Max(1, Mathf.FloorToInt((Mathf.FloorToInt(_countTotalStepsPump1) + Mathf.FloorToInt(_countTotalStepsPump2)) / 20f));
 
         for (int i = 0; i < _incorrectStepsDownHolePressure.Count; i++) {
-            int countOfControlPoint = _incorrectStepsDownHolePressure[i] / pointStepIndex;
+            int controlPointIndex = _incorrectStepsDownHolePressure[i] / stepsPerControlPoint;
 
-            if (countOfControlPoint < 20) {
-                _checkList._plastPressureControl[countOfControlPoint] = 0;
+            if (controlPointIndex < 20) {
+                _checkList._plastPressureControl[controlPointIndex] = 0;
             }
         }
     }
@@ -1751,7 +1751,7 @@ public class PumpsLogicSupervisor : MonoBehaviour
 
     /// <summary>
     /// Before the first stroke, the result is the annulus gauge plus old density × 0.1 × H_OK.
-    /// After that, K splits H_OK into old fluid, the H_2 gas column and the H_gas new-fluid depth.
+    /// After that, K splits H_OK into old fluid, the H_2 gas column and the H_ytok new-fluid depth.
     /// H_GasDownHole is also computed here and later read by CalculateDownHolePressure. With both
     /// pumps stopped, all of these keep their values.
     /// </summary>
@@ -1772,7 +1772,7 @@ public class PumpsLogicSupervisor : MonoBehaviour
             return;
         }
 
-        float H_gas = 0f;
+        float H_ytok = 0f;
         float QTotal = _pump1.CurrentBushing.QBushing * _pump1.Speed + _pump2.CurrentBushing.QBushing * _pump2.Speed;
         int overalSpeed = _pump1.Speed + _pump2.Speed;
         float k1 = V_OS * overalSpeed / (60f * QTotal);
@@ -1784,14 +1784,14 @@ public class PumpsLogicSupervisor : MonoBehaviour
             int countOfSteps = Mathf.FloorToInt(_countStepsAfterChangeDensityPump1) + Mathf.FloorToInt(_countStepsAfterChangeDensityPump2);
 
             if (countOfSteps <= 0) {
-                H_gas = 0f;
+                H_ytok = 0f;
             } else {
                 if (countOfSteps - overalK < 0f) {
-                    H_gas = 0f;
+                    H_ytok = 0f;
                 } else if (countOfSteps > overalP) {
-                    H_gas = H_OK;
+                    H_ytok = H_OK;
                 } else {
-                    H_gas = H_OK * (countOfSteps - overalK) / k3;
+                    H_ytok = H_OK * (countOfSteps - overalK) / k3;
                 }
             }
         }
@@ -1824,9 +1824,9 @@ public class PumpsLogicSupervisor : MonoBehaviour
             H_GasDownHole = 0f;
         }
 
-        K = _oldLiquidDensity * 0.1f * (H_OK - H_2 - H_gas) + _newLiquidDensity * 0.1f * H_gas;
+        K = _oldLiquidDensity * 0.1f * (H_OK - H_2 - H_ytok) + _newLiquidDensity * 0.1f * H_ytok;
         _K.text = $"K={K}";
-        _Hytok.text = $"Hуток={H_gas}";
+        _Hytok.text = $"Hуток={H_ytok}";
         _Hgas.text = $"Hгаза={H_2}";
 
         Debug_HGas2.text = $"Hгаза2={H_GasDownHole}";
