@@ -39,7 +39,7 @@ public class BorderSignal : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private void ReplaceWrongSymbols(string arg0)
+    private void ReplaceWrongSymbols(string newText)
     {
         inputValue.text = Regex.Replace(inputValue.text, "[^0-9,.]+", "");
         inputValue.text = Regex.Replace(inputValue.text, ",", ".");

@@ -12,9 +12,9 @@ public class DisableDumpingList : MonoBehaviour
 
     public void DisableInputs() 
     {
-        foreach(var i in _inputFields)
+        foreach(var inputField in _inputFields)
         {
-            i.readOnly = true;
+            inputField.readOnly = true;
         }
     }
 }

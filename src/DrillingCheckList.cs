@@ -4,7 +4,7 @@
  * and adding them up. Callers invoke the public Check methods as the trainee acts. Almost every
  * check returns at once for a supervisor, and most are gated on the pump logic's indirect-sign and
  * direct-sign flags, so each step is graded only during its own phase. Private flags shared
- * between methods freeze earlier grades once a later event happens: _waitStep3Checked,
+ * between methods freeze earlier grades once a later event happens: _waitStep5Checked,
  * _isIndirectReportSended, _isDirectReportSended and _isSoftFailed. CheckSendReportDirect, Final
  * or GetSumOfPoints ends the run by settling unchecked items and totalling the points.
  */
@@ -510,14 +510,14 @@ public class DrillingCheckList : MonoBehaviour
             _isSignallingChecked = true;
         }
 
-        float abs = Mathf.Abs(_axialLoad.Value - _conditions.AxialLoad);
+        float absLoad = Mathf.Abs(_axialLoad.Value - _conditions.AxialLoad);
 
         // Load within 1 of the target scores 2, any other positive load 1, and zero load 0. For
         // example, with a target of 10, a load of 10.8 gives 2 and 12 gives 1. A value of -1 is
         // left untouched.
         if (AxialLoadStep3 != -1)
         {
-            if (abs <= 1)
+            if (absLoad <= 1)
             {
                 AxialLoadStep3 = 2;
             }
@@ -558,7 +558,7 @@ public class DrillingCheckList : MonoBehaviour
         // RNDStep3 reuses the load deviation, but only while the toggle is on; otherwise it is 0.
         if (_toggleRND.IsOn)
         {
-            if (abs <= 1)
+            if (absLoad <= 1)
             {
                 RNDStep3 = 2;
             }
@@ -685,7 +685,7 @@ public class DrillingCheckList : MonoBehaviour
         if (_isIndirectReportSended ||
             !_pumpLogic.IsIndirectSignDetected ||
             _pumpLogic.IsDirectSignDetected ||
-            _waitStep3Checked)
+            _waitStep5Checked)
         {
             return;
         }
@@ -714,7 +714,7 @@ public class DrillingCheckList : MonoBehaviour
         if (_isIndirectReportSended ||
             !_pumpLogic.IsIndirectSignDetected ||
             _pumpLogic.IsDirectSignDetected ||
-            _waitStep3Checked)
+            _waitStep5Checked)
         {
             return;
         }
@@ -747,7 +747,7 @@ public class DrillingCheckList : MonoBehaviour
         if (_isIndirectReportSended ||
             !_pumpLogic.IsIndirectSignDetected ||
             _pumpLogic.IsDirectSignDetected ||
-            _waitStep3Checked)
+            _waitStep5Checked)
         {
             return;
         }
@@ -865,7 +865,7 @@ public class DrillingCheckList : MonoBehaviour
 
     /// <summary>
     /// Earns 1 when the outgoing fluid speed is at most 0.01 at the moment of the first Step6
-    /// action. After that, _waitStep3Checked keeps this grade.
+    /// action. After that, _waitStep5Checked keeps this grade.
     /// </summary>
     private void CheckWaitStep5()
     {
@@ -877,7 +877,7 @@ public class DrillingCheckList : MonoBehaviour
         if (_isIndirectReportSended ||
             !_pumpLogic.IsIndirectSignDetected ||
             _pumpLogic.IsDirectSignDetected ||
-            _waitStep3Checked)
+            _waitStep5Checked)
         {
             return;
         }
@@ -891,7 +891,7 @@ public class DrillingCheckList : MonoBehaviour
             WaitStep5 = 0;
         }
 
-        _waitStep3Checked = true;
+        _waitStep5Checked = true;
     }
 
     /// <summary>
@@ -996,13 +996,13 @@ public class DrillingCheckList : MonoBehaviour
             _isSignallingChecked = true;
         }
 
-        float abs = Mathf.Abs(_axialLoad.Value - _conditions.AxialLoad);
+        float absLoad = Mathf.Abs(_axialLoad.Value - _conditions.AxialLoad);
 
         if (_axialLoad.Value < 25)
         {
             if (AxialLoadStep7 != -1)
             {
-                if (abs <= 1)
+                if (absLoad <= 1)
                 {
                     AxialLoadStep7 = 2;
                 }
@@ -1024,7 +1024,7 @@ public class DrillingCheckList : MonoBehaviour
 
         if (_toggleRND.IsOn)
         {
-            if (abs <= 1)
+            if (absLoad <= 1)
             {
                 RNDStep7 = 2;
             }
@@ -1554,7 +1554,7 @@ public class DrillingCheckList : MonoBehaviour
     /// <summary>
     /// Set by CheckWaitStep5 to lock WaitStep5, which also blocks the Step5 checks.
     /// </summary>
-    private bool _waitStep3Checked;
+    private bool _waitStep5Checked;
     /// <summary>
     /// Never set in this class; settling zeroes ManifoldLine while it is false.
     /// </summary>

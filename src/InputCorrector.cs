@@ -16,7 +16,7 @@ public class InputCorrector : MonoBehaviour
         inputValue.onValueChanged.AddListener(ReplaceWrongSymbols);
     }
 
-    private void ReplaceWrongSymbols(string arg0)
+    private void ReplaceWrongSymbols(string newText)
     {
         inputValue.text = Regex.Replace(inputValue.text, "[^0-9,.]+", "");
         inputValue.text = Regex.Replace(inputValue.text, ",", ".");

@@ -34,9 +34,9 @@ public class PumpBushing : MonoBehaviour
         }
         
         _currentBushing = index;
-        foreach(var obj in _enabledObjects)
+        foreach(var enabledObject in _enabledObjects)
         {
-            obj.SetActive(false);
+            enabledObject.SetActive(false);
         }
         _enabledObjects[index].SetActive(true);
         _pump.SetBushing(_bushings[_currentBushing]);

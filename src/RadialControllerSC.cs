@@ -65,13 +65,13 @@ public class RadialController : MonoBehaviour
     }
     private IEnumerator RotateController(bool isIncrease)
     {
-        int kf = isIncrease ? 1 : -1;
+        int direction = isIncrease ? 1 : -1;
         while (true)
         {
             // Unscaled time keeps the turn rate near _multiplyRatio degrees per real second
             // whatever the game speed, and the angle a number while paused (timeScale 0). The loop
             // clamps at either limit and ends there.
-            _currentAngle += kf * Time.unscaledDeltaTime * _multiplyRatio;
+            _currentAngle += direction * Time.unscaledDeltaTime * _multiplyRatio;
 
             if (_currentAngle >= _maxAngle)
             {

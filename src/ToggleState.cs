@@ -37,10 +37,10 @@ public class ToggleState : MonoBehaviour
     /// <summary>
     /// true enables both buttons and false locks them.
     /// </summary>
-    public void DisableButtons(bool value)
+    public void DisableButtons(bool isEnabled)
     {
-        _stateOn.GetComponent<Button>().interactable = value;
-        _stateOff.GetComponent<Button>().interactable = value;
+        _stateOn.GetComponent<Button>().interactable = isEnabled;
+        _stateOff.GetComponent<Button>().interactable = isEnabled;
     }
 
     public bool IsLampPresence => _isLampPresence;

@@ -17,7 +17,7 @@ public class TransferValue : MonoBehaviour
         _thisInput.onValueChanged.AddListener(TranserValue);
     }
 
-    private void TranserValue(string arg0)
+    private void TranserValue(string newText)
     {
         _otherInput.text = _thisInput.text;
         _otherInput.text = Regex.Replace(_otherInput.text, "[^0-9,.]+", "");

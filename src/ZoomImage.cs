@@ -12,9 +12,9 @@ public class ZoomImage : MonoBehaviour
 
     public void Zoom()
     {
-        float s = slider.value;
+        float scale = slider.value;
 
-        ob.localScale = new Vector3(s, s, 1);
+        ob.localScale = new Vector3(scale, scale, 1);
     }
 
     public void Reset()
