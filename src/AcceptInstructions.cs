@@ -97,7 +97,7 @@ public class AcceptInstructions : MonoBehaviour
 
             // Active entries 0, 1 and 9 add 0.5 each, up to 1.5. Any other active entry zeroes the
             // score. For example, entries 0 and 9 give 1.0, and also activating entry 3 gives 0.
-            bool IsFalse = false;
+            bool hasWrongParameter = false;
             _checkList.BrigadeInstructionControl = 0;
             for (int i = 0; i < _controlParametres.Count; i++)
             {
@@ -109,11 +109,11 @@ public class AcceptInstructions : MonoBehaviour
                 else
                 {
                     if (_controlParametres[i].activeSelf)
-                        IsFalse = true;
+                        hasWrongParameter = true;
                 }
             }
 
-            if (IsFalse)
+            if (hasWrongParameter)
                 _checkList.BrigadeInstructionControl = 0;
 
         }

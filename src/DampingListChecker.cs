@@ -170,7 +170,7 @@ public class DampingListChecker : MonoBehaviour
         {
             // Only the whole part of the entry counts: 57.8 floors to 57 and passes if the
             // expected value is 57, while 56.99 floors to 56 and fails, which sets _isProval.
-            if (Math.Abs(Mathf.Floor((float)result)  - _conditions._4g) < 0.01f)
+            if (Math.Abs(Mathf.Floor(result)  - _conditions._4g) < 0.01f)
             {
                 _checkList.DumpingList += 2f;
             }
@@ -193,7 +193,7 @@ public class DampingListChecker : MonoBehaviour
             // Truncates to two decimals before comparing: 1.239 × 100 + 0.001 = 123.901, which
             // floors to 123 and gives 1.23. The added 0.001 keeps a product such as 1.23 × 100
             // from landing just under 123 in float arithmetic and dropping to 1.22.
-            if (Math.Abs(Mathf.Floor((float)result * 100 + 0.001f) / 100 - _conditions._3g) < 0.001f)
+            if (Math.Abs(Mathf.Floor(result * 100 + 0.001f) / 100 - _conditions._3g) < 0.001f)
             {
                 _checkList.DumpingList += 2f;
             }
@@ -207,7 +207,7 @@ public class DampingListChecker : MonoBehaviour
         {
             // Both sides are rounded up before comparing, so 12.1 and 12.7 both become 13 and
             // match, while 12.0 against 12.7 gives 12 versus 13 and scores nothing.
-            if (Math.Abs(Mathf.Ceil((float)result) - Mathf.Ceil(neededValue)) <= 0.001)
+            if (Math.Abs(Mathf.Ceil(result) - Mathf.Ceil(neededValue)) <= 0.001)
             {
                 _checkList.DumpingList += 2f;
             }

@@ -262,8 +262,7 @@ public class PumpsLogic : MonoBehaviour
                     fluidInSpeed += _pump2.CurrentBushing.QBushing * _pump2.Speed;
                 }
 
-                fluidInSpeed = Time.deltaTime * fluidInSpeed;
-                _manifoldVolume -= fluidInSpeed;
+                _manifoldVolume -= Time.deltaTime * fluidInSpeed;
 
                 // Overshoot is clamped to 0. All flows and pressures are computed at once so the
                 // gauges jump to circulating values, and the checklist step is marked done.

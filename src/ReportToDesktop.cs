@@ -42,9 +42,7 @@ public class ReportToDesktop : MonoBehaviour
         {
             _endTime = System.DateTime.Now.ToString("HH:mm:ss");
 
-            string path = "";
-
-            path = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            string path = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
             // Only the text before the first space is used in the path; a name without spaces is
             // used whole, and a null name throws and is caught by the outer handler.
@@ -52,17 +50,17 @@ public class ReportToDesktop : MonoBehaviour
 
             path += "/Отчет " + name + ".pdf";
 
-            string result1 = "";
-            result1 += result;
-            result1 += Environment.NewLine;
+            string reportText = "";
+            reportText += result;
+            reportText += Environment.NewLine;
 
-            result1 += "Дата прохождения экзамена: " + _startDate + Environment.NewLine + Environment.NewLine;
+            reportText += "Дата прохождения экзамена: " + _startDate + Environment.NewLine + Environment.NewLine;
 
             if (isXapi == false)
-                result1 += "ФИО студента: " + FIO + Environment.NewLine + Environment.NewLine;
+                reportText += "ФИО студента: " + FIO + Environment.NewLine + Environment.NewLine;
 
-            result1 += "Подпись преподавателя: " + Environment.NewLine + Environment.NewLine;
-            result1 += "Подпись студента: " + Environment.NewLine;
+            reportText += "Подпись преподавателя: " + Environment.NewLine + Environment.NewLine;
+            reportText += "Подпись студента: " + Environment.NewLine;
 
             Document doc = new Document();
             // Identity-H encoding with the bundled TTF lets the Cyrillic labels render; if the
@@ -82,7 +80,7 @@ public class ReportToDesktop : MonoBehaviour
                 Debug.LogError(e);
             }
             doc.Open();
-            doc.Add(new Phrase(result1, font));
+            doc.Add(new Phrase(reportText, font));
             doc.Close();
         }
         catch (Exception e)
@@ -105,9 +103,7 @@ public class ReportToDesktop : MonoBehaviour
         {
             _endTime = System.DateTime.Now.ToString("HH:mm:ss");
 
-            string path = "";
-
-            path = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            string path = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
             string name = FIO.Split(' ')[0];
 
@@ -129,17 +125,17 @@ public class ReportToDesktop : MonoBehaviour
             string screenPath = path;
             path += "/Отчет.pdf";
 
-            string result1 = "";
-            result1 += result;
-            result1 += Environment.NewLine;
+            string reportText = "";
+            reportText += result;
+            reportText += Environment.NewLine;
 
-            result1 += "Дата прохождения экзамена: " + _startDate + Environment.NewLine + Environment.NewLine;
+            reportText += "Дата прохождения экзамена: " + _startDate + Environment.NewLine + Environment.NewLine;
 
             if (isXapi == false)
-                result1 += "ФИО студента: " + FIO + Environment.NewLine + Environment.NewLine;
+                reportText += "ФИО студента: " + FIO + Environment.NewLine + Environment.NewLine;
 
-            result1 += "Подпись преподавателя: " + Environment.NewLine + Environment.NewLine;
-            result1 += "Подпись студента: " + Environment.NewLine;
+            reportText += "Подпись преподавателя: " + Environment.NewLine + Environment.NewLine;
+            reportText += "Подпись студента: " + Environment.NewLine;
 
             Document doc = new Document();
             iTextSharp.text.Font font = new iTextSharp.text.Font(BaseFont.CreateFont(Path.Combine(Application.streamingAssetsPath, "Roboto-Regular.ttf"), BaseFont.IDENTITY_H, false), 12f, iTextSharp.text.Font.NORMAL);
@@ -152,7 +148,7 @@ public class ReportToDesktop : MonoBehaviour
                 Debug.LogError(e);
             }
             doc.Open();
-            doc.Add(new Phrase(result1, font));
+            doc.Add(new Phrase(reportText, font));
             doc.Close();
             // Reached only if every PDF step above succeeded; an earlier exception skips the chart
             // capture.

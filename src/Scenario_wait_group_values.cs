@@ -30,7 +30,7 @@ public class Scenario_wait_group_values : MonoBehaviour
     /// Once set, Update stops checking, so the step finishes only once. The initialized flag keeps
     /// Update idle until Setup has run.
     /// </summary>
-    bool trigger = false;
+    bool finished = false;
     bool initialized = false;
 
     /// <summary>
@@ -44,7 +44,7 @@ public class Scenario_wait_group_values : MonoBehaviour
         // Because the stamp starts here, changes in the first second after Setup are ignored.
         _time = Time.time;
 
-        trigger = false;
+        finished = false;
         initialized = true;
 
         Scenario_value[] scenario_values = FindObjectsOfType<Scenario_value>();
@@ -66,12 +66,12 @@ public class Scenario_wait_group_values : MonoBehaviour
 
         foreach (Component w in all)
         {
-            Scenario_wait_value temp = (Scenario_wait_value)w;
+            Scenario_wait_value wait = (Scenario_wait_value)w;
 
             // Only watched values are unlocked, and changing them clears the reminder.
-            temp._value.ChangeAllow = true;
-            temp._value.ChangeEvent.AddListener(delegate { CorrectChange(); });
-            temp.Setup2();
+            wait._value.ChangeAllow = true;
+            wait._value.ChangeEvent.AddListener(delegate { CorrectChange(); });
+            wait.Setup2();
         }  
     }
 
@@ -82,7 +82,7 @@ public class Scenario_wait_group_values : MonoBehaviour
         {
             return;
         }
-        if (trigger == true)
+        if (finished == true)
         {
             return;
         }
@@ -111,7 +111,7 @@ public class Scenario_wait_group_values : MonoBehaviour
             // The rest of this Update still runs. Later Updates stop while the object is inactive.
             gameObject.SetActive(false);
 
-            if (editor != null & trigger == false)
+            if (editor != null & finished == false)
             {
 
                 // An empty ToReportString skips both the report mark and the step record, but the
@@ -121,10 +121,9 @@ public class Scenario_wait_group_values : MonoBehaviour
                     editor.AddToReport(true);
 
                     //текущее дата и время
-                    System.DateTime time = System.DateTime.Now;
                     // The backslashes make the spaces literal, giving the date, a space, the time
                     // and a trailing space.
-                    string time_now_str = time.ToString("yyyy-MM-dd\\ HH:mm:ss\\ ");
+                    string time_now_str = System.DateTime.Now.ToString("yyyy-MM-dd\\ HH:mm:ss\\ ");
 
                     ReportStorageStepClass newsteptoreport = new ReportStorageStepClass();
                     newsteptoreport.guid_id = System.Guid.NewGuid().ToString();
@@ -145,12 +144,12 @@ public class Scenario_wait_group_values : MonoBehaviour
                 // changes are logged as errors until another Setup clears them.
                 foreach (Component w in all)
                 {
-                    Scenario_wait_value wait_ = (Scenario_wait_value)w;
-                    wait_._value.ChangeAllow = false;
+                    Scenario_wait_value wait = (Scenario_wait_value)w;
+                    wait._value.ChangeAllow = false;
                 }
                 // Resetting the stamp suppresses error entries for one second after completion.
                 _time = Time.time;
-                trigger = true;
+                finished = true;
                 
             }
         }
@@ -189,8 +188,7 @@ public class Scenario_wait_group_values : MonoBehaviour
             editor.AddToReport(false);
 
             //текущее дата и время
-            System.DateTime time = System.DateTime.Now;
-            string time_now_str = time.ToString("yyyy-MM-dd\\ HH:mm:ss\\ ");
+            string time_now_str = System.DateTime.Now.ToString("yyyy-MM-dd\\ HH:mm:ss\\ ");
 
             EffectStorageStepClass newsteptoreport = new EffectStorageStepClass();
             newsteptoreport.guid_id = System.Guid.NewGuid().ToString();

@@ -181,18 +181,18 @@ namespace Scenarios
             // Adds up the first 20 entries of both arrays, so each array needs at least 20
             // elements. A row passes only when its sum is exactly 20: a sum of 19 shows 19/20 and
             // is marked failed.
-            int tmp1 = 0, tmp2 = 0;
+            int plastPressurePoints = 0, weakPlastPressurePoints = 0;
             for (int i = 0; i < 20; i++)
             {
-                tmp1 += _supervisorCheckList._plastPressureControl[i];
-                tmp2 += _supervisorCheckList._weakPlastPressureControl[i];
+                plastPressurePoints += _supervisorCheckList._plastPressureControl[i];
+                weakPlastPressurePoints += _supervisorCheckList._weakPlastPressureControl[i];
             }
             AddNewElement("Контроль давления на забое.", 
-                String.Format("Количество баллов: {0}/20.", tmp1),
-                tmp1 == 20);
+                String.Format("Количество баллов: {0}/20.", plastPressurePoints),
+                plastPressurePoints == 20);
             AddNewElement("Контроль давления на слабый пласт.",
-                String.Format("Количество баллов: {0}/20.", tmp2),
-                tmp2 == 20);
+                String.Format("Количество баллов: {0}/20.", weakPlastPressurePoints),
+                weakPlastPressurePoints == 20);
 
             //Реакция на внештатную ситуацию
             AddNewElement("Реакция на внештатную ситуацию.", string.Empty);
@@ -277,12 +277,12 @@ namespace Scenarios
 
             // Five separate scores are summed into one row with 2.5 as the target. The tolerance
             // below absorbs rounding in the float sum of fractional parts.
-            float tmpValvePVO = _checkList.PVOPug + _checkList.PVOPPGTrub
+            float pvoPoints = _checkList.PVOPug + _checkList.PVOPPGTrub
                 + _checkList.PVOPPGGluh + _checkList.PVOValve1 + _checkList.PVOValve2;
 
             AddNewElement("Настройка ПВО.", 
-                String.Format("Количество баллов: {0}/2,5.", tmpValvePVO), 
-                (Math.Abs(tmpValvePVO - 2.5f) < 0.1f));
+                String.Format("Количество баллов: {0}/2,5.", pvoPoints), 
+                (Math.Abs(pvoPoints - 2.5f) < 0.1f));
 
             AddNewElement("Прокачка насосов.", 
                 String.Format("Количество баллов: {0}/2.", _checkList.Pump1 + _checkList.Pump2),
@@ -438,27 +438,26 @@ namespace Scenarios
             gameObject.SetActive(true);
             // The text starts with the header, followed by the scenario mode line and then every
             // row in order.
-            var str = totalPoints.text + Environment.NewLine;
-            str += "Режим прохождения сценария: " + _scenarioMode + Environment.NewLine;
-            foreach (var report in _elements)
+            var reportText = totalPoints.text + Environment.NewLine;
+            reportText += "Режим прохождения сценария: " + _scenarioMode + Environment.NewLine;
+            foreach (var step in _elements)
             {
-                str += report.SendResult();
+                reportText += step.SendResult();
                 // The timestamp is taken when the row is sent, not when the step was done. Both
                 // time fields get the same string, written as year-month-day, then
                 // hour:minute:second and a trailing space.
-                var dateTime = DateTime.Now;
-                var strtime = dateTime.ToString("yyyy-MM-dd\\ HH:mm:ss\\ ");
+                var timeStamp = DateTime.Now.ToString("yyyy-MM-dd\\ HH:mm:ss\\ ");
                 // Every row becomes one LMS record with a fresh GUID, including the headings.
                 // completed is always 1 and passed comes from the row's IsStepCorrect.
                 ReportStorageStepClass dataToReport = new ReportStorageStepClass()
                 {
                     guid_id = Guid.NewGuid().ToString(),
-                    definition_description = report.SendResultForXAPI(),
-                    datatime_real = strtime,
-                    datatime_simulation = strtime,
+                    definition_description = step.SendResultForXAPI(),
+                    datatime_real = timeStamp,
+                    datatime_simulation = timeStamp,
                     type = "CheckList parameter",
                     completed = 1,
-                    passed = report.IsStepCorrect ? 1 : 0,
+                    passed = step.IsStepCorrect ? 1 : 0,
                     categoty = ""
                 };
                 _reporterToLms.AddDataToReport(dataToReport);
@@ -470,17 +469,17 @@ namespace Scenarios
                 _reporterToLms.SendReport();
             // The percentage is rounded to an integer. For example, 60 of 68.5 gives 6000 / 68.5 =
             // 87.59, which is written as 88%.
-            str += Environment.NewLine + "Результат выполнения: "+ Mathf.RoundToInt((_points*100)/_maxPoints) + "%";
-            str += Environment.NewLine;
+            reportText += Environment.NewLine + "Результат выполнения: "+ Mathf.RoundToInt((_points*100)/_maxPoints) + "%";
+            reportText += Environment.NewLine;
             // The desktop method is chosen by role. _fio.text is passed even when xAPI skipped the
             // prompt, so it may be empty.
             if (!_isSupervisor)
             {
-                _reportToDesktop.SendReportToDesktop(str, _fio.text, _isXapi);
+                _reportToDesktop.SendReportToDesktop(reportText, _fio.text, _isXapi);
             }
             else
             {
-                _reportToDesktop.SendReportToDesktopSupervisor(str, _fio.text, _isXapi);
+                _reportToDesktop.SendReportToDesktopSupervisor(reportText, _fio.text, _isXapi);
             }
         }
     }
