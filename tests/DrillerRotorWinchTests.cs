@@ -6,7 +6,7 @@ public class DrillerRotorWinchTests : DrillerRig
 {
     private ToggleController _lever;
     private Winch _winch;
-    private ToggleState _drive, _chiselToggle;
+    private ToggleState _driveToggle, _chiselToggle;
     private GameObject _bigLoad, _lamp;
     private Button _down, _up;
     private Scenario_Trigger _leverTrigger;
@@ -23,14 +23,14 @@ public class DrillerRotorWinchTests : DrillerRig
             "_yPositions", new[] { Obj("p0").transform, Obj("p1").transform, Obj("p2").transform }, "_helperDown", _down, "_helperUp", _up, "_trigger", _leverTrigger);
         _winch = Make<Winch>(null, "_winchText", Make<Text>("height"), "_maxHigh", 30f, "_currentHigh", height, "_wellDepth", Depth,
             "_lamp", _lamp = Obj("lamp"), "_bigHigh", Obj("bigHigh"));
-        _drive = Toggle("drive");
+        _driveToggle = Toggle("drive");
         _chiselToggle = Toggle("chisel");
         _bigLoad = Obj("bigLoad");
         var drive = Make<WinchDriveMM>(null, "_toggleController", _lever, "_winch", _winch, "_axialLoad", Axial, "_weightOnHook", Hook,
             "_bigAxialLoad", _bigLoad, "_logic", Logic, "_chiselLoad", _chiselToggle, "_checkList", CheckList);
-        _drive.ChangedEvent.AddListener(drive.StateChanged);
+        _driveToggle.ChangedEvent.AddListener(drive.StateChanged);
         _chiselToggle.ChangedEvent.AddListener(Chisel.StateChanged);
-        Set(Chisel, "_winchDrive", _drive);
+        Set(Chisel, "_winchDrive", _driveToggle);
     }
 
     private (RotorChecker, GameObject, GameObject) RotorStart()
@@ -69,7 +69,7 @@ public class DrillerRotorWinchTests : DrillerRig
         Rotor.SpeedChanged(80);
         Assert.Equal(80f, Rotation.Value);
 
-        _drive.ChangeState();
+        _driveToggle.ChangeState();
         Player.Run(1.05f);
         Assert.Equal(3.5f, _winch.CurrentHigh);
         Assert.True(_winch.IsLampOn);
@@ -106,7 +106,7 @@ public class DrillerRotorWinchTests : DrillerRig
         Set(preventers[closed], "_isOpen", false);
         var winchError = Obj("winchError"); winchError.SetActive(false);
         var driveChecker = Make<WinchDriveChecker>(null, "_pug", Pug, "_preventerTrub", Trub, "_preventerGluh", Gluh, "_checkList", CheckList,
-            "_errorPug", winchError, "_helper1", _down.GetComponent<NewButtonUI>(), "_helper2", _up.GetComponent<NewButtonUI>(), "_toggle", _drive);
+            "_errorPug", winchError, "_helper1", _down.GetComponent<NewButtonUI>(), "_helper2", _up.GetComponent<NewButtonUI>(), "_toggle", _driveToggle);
         int driveStarts = 0;
         driveChecker._successEvent.AddListener(() => driveStarts++);
         Play();
@@ -115,7 +115,7 @@ public class DrillerRotorWinchTests : DrillerRig
         checker.CheckBeforeStart();
         Assert.True(errorPug.activeSelf);
         Assert.False(Rotor.IsOn);
-        Assert.Equal(new[] { -1f, -1f, -1f }[closed], new[] { CheckList.PVOPug, CheckList.PVOPPGTrub, CheckList.PVOPPGGluh }[closed]);
+        Assert.Equal(-1f, new[] { CheckList.PVOPug, CheckList.PVOPPGTrub, CheckList.PVOPPGGluh }[closed]);
         CheckList.PVOPPGGluh = 0;
         driveChecker.CheckWinchDrive();
         Assert.Equal(winchRefused, winchError.activeSelf);
@@ -129,14 +129,14 @@ public class DrillerRotorWinchTests : DrillerRig
         BuildWinch(0, 0);
         Play();
         _chiselToggle.ChangeState();
-        _drive.ChangeState();
+        _driveToggle.ChangeState();
         Assert.False(_chiselToggle.IsOn);
         Assert.False(Chisel.IsOn);
         Player.Run(1.05f);
         Assert.Equal(0.5f, Axial.Value);
 
         _chiselToggle.ChangeState();
-        Assert.False(_drive.IsOn);
+        Assert.False(_driveToggle.IsOn);
         Assert.True(Chisel.IsOn);
         Player.Run(2);
         Assert.Equal(0.5f, Axial.Value);
@@ -153,7 +153,7 @@ public class DrillerRotorWinchTests : DrillerRig
         Assert.Equal(2, _lever.CurrentPosition);
         Assert.False(_leverTrigger.on);
 
-        _drive.ChangeState();
+        _driveToggle.ChangeState();
         Player.Run(0.55f);
         Assert.Equal(0.125f, Axial.Value);
         Assert.Equal(99.875f, Hook.Value);
@@ -163,7 +163,7 @@ public class DrillerRotorWinchTests : DrillerRig
 
         _lever.SetCurrentPosition(-3);
         Assert.True(_down.interactable);
-        _drive.ChangeState();
+        _driveToggle.ChangeState();
         _lever.SetCurrentPosition(-3);
         Assert.Equal(0, _lever.CurrentPosition);
         Assert.False(_down.interactable);

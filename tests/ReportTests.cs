@@ -227,7 +227,7 @@ public class ReportTests : SceneTest
     {
         string server = Serve();
         BuildScene(reportNeeded: true, server: server, pageCount: 3);
-        string folder = Path.Combine(Desktop, "R3");
+        string folder = Path.Combine(Desktop, "Captures");
         _charts.TakeScreen(folder);
 
         Assert.True(WaitUntil(() => _exit.interactable && _exit2.interactable));
@@ -249,7 +249,7 @@ public class ReportTests : SceneTest
         try
         {
             BuildScene(reportNeeded: true, server: ClosedPort());
-            _charts.TakeScreen(Path.Combine(Desktop, "R3-unreachable"));
+            _charts.TakeScreen(Path.Combine(Desktop, "Captures-unreachable"));
             Assert.True(WaitUntil(() => _exit.interactable && _exit2.interactable && errors.ToString().Contains("LRS: ")));
         }
         finally

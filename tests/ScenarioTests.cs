@@ -148,7 +148,7 @@ public class ScenarioTests : SceneTest
     [Fact]
     public void E1_Waiters_SwitchTheirTriggersWithTheirSources()
     {
-        Scenario_Trigger T(string name) => Make<Scenario_Trigger>(name);
+        Scenario_Trigger Trigger(string name) => Make<Scenario_Trigger>(name);
         var logic = Make<PumpsLogic>(null, "_trubPressureInput", Make<InputCheckClass>(), "_zatrubPressureInput", Make<InputCheckClass>(),
             "_pTrub", Gauge(), "_annularPressure", Gauge());
         logic.enabled = false;
@@ -156,8 +156,8 @@ public class ScenarioTests : SceneTest
         preventer.enabled = false;
         var stabilization = Make<StabilizationPressure>(null, "_trub", Make<PressureSensorAnalog>(), "_zatrub", Make<PressureSensorAnalog>(),
             "_valve2", preventer, "_pumpsLogic", logic);
-        Scenario_Trigger direct = T("Direct"), indirect = T("Indirect"), flow = T("Flow"), noFlow = T("NoFlow"), stable = T("Stable"),
-            lampOn = T("LampOn"), load = T("Load");
+        Scenario_Trigger direct = Trigger("Direct"), indirect = Trigger("Indirect"), flow = Trigger("Flow"), noFlow = Trigger("NoFlow"), stable = Trigger("Stable"),
+            lampOn = Trigger("LampOn"), load = Trigger("Load");
         var signs = Make<WaitSigns>(null, "_directSignTrigger", direct, "_indirectSignTrigger", indirect, "_pumpsLogic", logic);
         MenuValue fluidOut = Gauge(), axialLoad = Gauge();
         var fluid = Make<WaitFluidSpeed>(null, "_trigger", flow, "_triggerZero", noFlow, "_fluidSpeedOut", fluidOut);

@@ -17,14 +17,14 @@ namespace Servers
             var rest = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
-                string a = args[i];
-                if (a.StartsWith('-'))
+                string arg = args[i];
+                if (arg.StartsWith('-'))
                 {
-                    rest.Add(a);
-                    if (!a.Contains('=') && i + 1 < args.Length && !args[i + 1].StartsWith('-')) rest.Add(args[++i]);
+                    rest.Add(arg);
+                    if (!arg.Contains('=') && i + 1 < args.Length && !args[i + 1].StartsWith('-')) rest.Add(args[++i]);
                 }
-                else if (store == null) store = a;
-                else rest.Add(a);
+                else if (store == null) store = arg;
+                else rest.Add(arg);
             }
             if (store == null) throw new ArgumentException("usage: Servers <storeFolder> [--urls http://127.0.0.1:PORT]");
             string imgDir = Directory.CreateDirectory(Path.Combine(Path.GetFullPath(store), "mimg")).FullName;
@@ -60,7 +60,7 @@ namespace Servers
                     using var doc = JsonDocument.Parse(body);
                     if (doc.RootElement.ValueKind != JsonValueKind.Object) return Results.BadRequest("statement object expected");
                     if (!doc.RootElement.TryGetProperty("id", out var idEl)) id = Guid.NewGuid().ToString();
-                    else if (idEl.ValueKind == JsonValueKind.String && Guid.TryParse(idEl.GetString(), out var g)) id = g.ToString();
+                    else if (idEl.ValueKind == JsonValueKind.String && Guid.TryParse(idEl.GetString(), out var guid)) id = guid.ToString();
                     else return Results.BadRequest("statement id must be a UUID");
                 }
                 catch (JsonException) { return Results.BadRequest("invalid JSON"); }

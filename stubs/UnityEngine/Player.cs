@@ -14,7 +14,7 @@ namespace UnityEngine
     public static class Player
     {
         private const int StartPhase = 1, FixedPhase = 2, UpdatePhase = 3, YieldPhase = 4, EndPhase = 5, IdlePhase = 6;
-        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private const BindingFlags DeclaredMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         private static readonly List<Coroutine> Coroutines = new List<Coroutine>();
@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             FieldInfo field = null;
             for (Type type = target.GetType(); field == null && type != null; type = type.BaseType)
-                field = type.GetField(fieldName, Fields);
+                field = type.GetField(fieldName, DeclaredMembers);
             if (field == null) throw new MissingFieldException(target.GetType().Name, fieldName);
             field.SetValue(target, Convert(value, field.FieldType));
         }
@@ -160,7 +160,7 @@ namespace UnityEngine
         {
             for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
             {
-                foreach (MethodInfo method in type.GetMethods(Fields))
+                foreach (MethodInfo method in type.GetMethods(DeclaredMembers))
                 {
                     ParameterInfo[] parameters = method.GetParameters();
                     if (method.Name != name) continue;
@@ -251,7 +251,7 @@ namespace UnityEngine
         {
             for (; type != null && type != typeof(object); type = type.BaseType)
             {
-                foreach (FieldInfo field in type.GetFields(Fields))
+                foreach (FieldInfo field in type.GetFields(DeclaredMembers))
                 {
                     if (field.IsInitOnly || field.IsNotSerialized) continue;
                     if (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) yield return field;
