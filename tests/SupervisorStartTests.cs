@@ -145,7 +145,7 @@ public abstract class SupervisorScene : SceneTest, System.IDisposable
 
     protected T Add<T>(params object[] fields) where T : Component
     {
-        T component = Make<T>((GameObject)null, fields);
+        T component = Make<T>(null, fields);
         foreach (FieldInfo field in Serialized(typeof(T)).Where(f => f.GetValue(component) == null))
         {
             var holder = new GameObject(field.Name);
